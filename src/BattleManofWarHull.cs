@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class BattleManofWarHull : MonoBehaviour
+{
+	public BattleShipManOfWar ManOfWar;
+	
+	
+	public virtual void  OnTriggerEnter (Collider theCollision)
+	{
+		Debug.Log("enter");
+		
+		// Damage equals the cannonball number; this hull has no GiantFist case, so that hit does
+		// nothing.
+		if (theCollision.gameObject.name == "CannonBall1(Clone)") ManOfWar.Health = ManOfWar.Health - 1 ;
+		if (theCollision.gameObject.name == "CannonBall2(Clone)") ManOfWar.Health = ManOfWar.Health - 2 ;
+		if (theCollision.gameObject.name == "CannonBall3(Clone)") ManOfWar.Health = ManOfWar.Health - 3 ;
+		if (theCollision.gameObject.name == "CannonBall4(Clone)") ManOfWar.Health = ManOfWar.Health - 4 ;
+		if (theCollision.gameObject.name == "CannonBall5(Clone)") ManOfWar.Health = ManOfWar.Health - 5 ;
+	}
+	
+	
+}

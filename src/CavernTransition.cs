@@ -1,0 +1,99 @@
+using System;
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// Fades into and out of the cavern by raising or lowering the blackout alpha together with the
+/// cover and river shader alphas.
+/// </summary>
+[Serializable]
+public class CavernTransition : MonoBehaviour
+{
+	public Renderer Blackout;
+
+	public Renderer Cover;
+
+	public Renderer River;
+
+	public float Falloff;
+
+	public float RiverAlpha;
+
+	public GameObject Player;
+
+	/// <summary>
+	/// River alpha starts at 2, the same value Opaque() resets it to.
+	/// </summary>
+	public CavernTransition()
+	{
+		RiverAlpha = 2f;
+	}
+
+	public virtual void Update()
+	{
+		// A missing player, for example after respawn, is found again and the cavern is faded back
+		// out.
+		if ((UnityEngine.Object)Player == (UnityEngine.Object)null)
+		{
+			Player = GameObject.FindWithTag("Player");
+			StartCoroutine(OnTriggerExit());
+		}
+	}
+
+	public virtual IEnumerator OnTriggerEnter()
+	{
+		// Each step adds 0.008 alpha, about 125 steps from 0 to 1; Falloff and RiverAlpha move by
+		// fixed amounts per step.
+		while (Blackout.material.color.a < 1f)
+		{
+			float a = Blackout.material.color.a + 0.008f;
+			Color color = Blackout.material.color;
+			float a2;
+			color.a = a2 = a;
+			Blackout.material.color = color;
+			Falloff += 0.006f;
+			Cover.material.SetFloat("_Alpha", Falloff);
+			RiverAlpha += 0.2f;
+			River.material.SetFloat("_Alpha", RiverAlpha);
+			yield return typeof(WaitForFixedUpdate);
+		}
+		// The river is hidden only once the blackout is fully opaque.
+		River.enabled = false;
+	}
+
+	public virtual IEnumerator OnTriggerExit()
+	{
+		// The river is shown again before the fade so it is visible as the blackout clears.
+		River.enabled = true;
+		while (Blackout.material.color.a > 0f)
+		{
+			float a = Blackout.material.color.a - 0.008f;
+			Color color = Blackout.material.color;
+			float a2;
+			color.a = a2 = a;
+			Blackout.material.color = color;
+			Falloff -= 0.006f;
+			Cover.material.SetFloat("_Alpha", Falloff);
+			RiverAlpha -= 0.2f;
+			River.material.SetFloat("_Alpha", RiverAlpha);
+			yield return typeof(WaitForFixedUpdate);
+		}
+	}
+
+	public virtual void Opaque()
+	{
+		int num = 0;
+		Color color = Blackout.material.color;
+		float a;
+		color.a = a = num;
+		Blackout.material.color = color;
+		Falloff = 0f;
+		Cover.material.SetFloat("_Alpha", Falloff);
+		RiverAlpha = 2f;
+		River.material.SetFloat("_Alpha", RiverAlpha);
+	}
+
+	public virtual void Main()
+	{
+	}
+}

@@ -1,0 +1,37 @@
+using System;
+using Boo.Lang.Runtime;
+using UnityEngine;
+
+[Serializable]
+public class CoinCount : MonoBehaviour
+{
+	public Shop Gold;
+	public int Count;
+	public int Increment;
+	public Color PosColor;
+	public Color NegColor;
+	public Color NormColor;
+
+	public virtual void Start()
+	{
+		this.Count = this.Gold.Coins;
+	}
+
+	public virtual void FixedUpdate()
+	{
+		// Steps toward the real coin total by Increment per physics step. If Increment does not
+		// divide the gap, Count overshoots and then flips back and forth without ever matching.
+		if(this.Count < this.Gold.Coins)
+		{
+			this.guiText.material.color = this.PosColor;
+			this.Count += this.Increment;
+		}
+		if(this.Count > this.Gold.Coins)
+		{
+			this.guiText.material.color = this.NegColor;
+			this.Count -= this.Increment;
+		}
+		if(this.Count == this.Gold.Coins) this.guiText.material.color = this.NormColor;
+		this.guiText.text = RuntimeServices.op_Addition(this.Count.ToString(), "g");
+	}
+}
