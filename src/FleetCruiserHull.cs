@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class FleetCruiserHull : MonoBehaviour
 {
-	public FleetShipCruiser Cruiser;
+	public BattleShipCruiser Cruiser;
 	
 	
 	public virtual void  OnTriggerEnter (Collider theCollision)

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class FleetManofWarHull : MonoBehaviour
 {
-	public FleetShipManOfWar ManOfWar;
+	public BattleShipManOfWar ManOfWar;
 	
 	
 	public virtual void  OnTriggerEnter (Collider theCollision)

@@ -10,7 +10,7 @@ public class Gate : MonoBehaviour {
 /// Swings both leaves in opposite directions 3 degrees per step until Gate1 reaches 160 degrees,
 /// then sets Opened.
 /// </summary>
-IEnumerator Open()
+public IEnumerator Open()
 {
 	while(Gate1.localEulerAngles.y>160){
 	Vector3 angles1 = Gate1.localEulerAngles;
@@ -27,7 +27,7 @@ IEnumerator Open()
 /// <summary>
 /// Reverses Open until Gate1 reaches 270 degrees.
 /// </summary>
-IEnumerator Close()
+public IEnumerator Close()
 {
 	while(Gate1.localEulerAngles.y<270){
 	Vector3 angles1 = Gate1.localEulerAngles;

@@ -21,7 +21,7 @@ public class MusicMan : MonoBehaviour {
 /// <summary>
 /// Applies Volume only to the track named by CurrentMusic.
 /// </summary>
-void SetVolume(){
+public void SetVolume(){
 	if(CurrentMusic=="Intro")
 		Intro.volume=Volume;
 	
@@ -39,7 +39,7 @@ void SetVolume(){
 /// Each Play method first fades out the current track by FadeSpeed per step, then starts its own at
 /// full Volume.
 /// </summary>
-IEnumerator PlayIntro(){
+public IEnumerator PlayIntro(){
 	if(CurrentMusic=="Background")
 	while(Background.volume>0){
 		// Yielding a Type rather than a WaitForFixedUpdate instance resumes the loop on the next
@@ -69,7 +69,7 @@ IEnumerator PlayIntro(){
 /// Fading the current background out before switching lets one background track give way to the
 /// next.
 /// </summary>
-IEnumerator PlayBackground(){
+public IEnumerator PlayBackground(){
 	if(CurrentMusic=="Intro")
 	while(Intro.volume>0){
 		Intro.volume -= FadeSpeed;
@@ -118,7 +118,7 @@ IEnumerator PlayBackground(){
 	Background.Play();
 }
 
-IEnumerator PlayEncounter(){
+public IEnumerator PlayEncounter(){
 	if(CurrentMusic=="Intro")
 	while(Intro.volume>0){
 		Intro.volume -= FadeSpeed;
@@ -142,7 +142,7 @@ IEnumerator PlayEncounter(){
 	Encounter.Play();
 }
 
-IEnumerator PlayBattle(){
+public IEnumerator PlayBattle(){
 	if(CurrentMusic=="Intro")	
 	while(Intro.volume>0){
 		Intro.volume -= FadeSpeed;
@@ -169,7 +169,7 @@ IEnumerator PlayBattle(){
 /// <summary>
 /// Fades the current track to zero without stopping it or changing CurrentMusic.
 /// </summary>
-IEnumerator Silence(){
+public IEnumerator Silence(){
 	if(CurrentMusic=="Intro")
 	while(Intro.volume>0){
 		Intro.volume -= FadeSpeed;
@@ -250,7 +250,7 @@ IEnumerator UnDim(){
 	}
 }
 
-void QuestComplete(){
+public void QuestComplete(){
 	Drums.Play();
 }
 }

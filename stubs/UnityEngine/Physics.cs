@@ -1,0 +1,202 @@
+// Stand-in for the Unity engine's physics, plainly: rigidbodies move by their velocity, forces
+// change it, box and sphere colliders report trigger and collision contacts, and rays hit them.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class Rigidbody : Component
+    {
+        public Vector3 velocity;
+        public float mass = 1f;
+        // The Inspector's linear drag: velocity *= 1 - drag * step.
+        public float drag;
+        public bool isKinematic;
+        public bool useGravity = true;
+
+        public void AddForce(Vector3 force) => velocity += force / mass * Time.fixedDeltaTime;
+        public void AddRelativeForce(Vector3 force) => AddForce(transform.rotation * force);
+    }
+
+    public abstract class Collider : Component
+    {
+        public bool enabled = true;
+        public bool isTrigger;
+
+        public Rigidbody attachedRigidbody
+        {
+            get
+            {
+                for (Transform t = transform; t != null; t = t.parent)
+                    if (t.GetComponent<Rigidbody>() is Rigidbody rb) return rb;
+                return null;
+            }
+        }
+
+        public abstract Bounds bounds { get; }
+        internal virtual bool Contains(Vector3 p) => bounds.Contains(p);
+
+        // Distance along a ray (normalized direction) to where it enters this collider.
+        internal virtual bool RayHit(Vector3 origin, Vector3 dir, out float distance)
+        {
+            Bounds b = bounds;
+            float tmin = 0f, tmax = float.MaxValue;
+            distance = 0;
+            for (int i = 0; i < 3; i++)
+            {
+                if (Mathf.Abs(dir[i]) < 1e-8f)
+                {
+                    if (origin[i] < b.min[i] || origin[i] > b.max[i]) return false;
+                    continue;
+                }
+                float t1 = (b.min[i] - origin[i]) / dir[i], t2 = (b.max[i] - origin[i]) / dir[i];
+                if (t1 > t2) { float t = t1; t1 = t2; t2 = t; }
+                tmin = Mathf.Max(tmin, t1);
+                tmax = Mathf.Min(tmax, t2);
+                if (tmin > tmax) return false;
+            }
+            distance = tmin;
+            return true;
+        }
+    }
+
+    // An axis-aligned box around its transform (rotation is not taken into account).
+    public class BoxCollider : Collider
+    {
+        public Vector3 center;
+        public Vector3 size = Vector3.one;
+        public override Bounds bounds => new Bounds(transform.TransformPoint(center), Vector3.Scale(size, Abs(transform.lossyScale)));
+        static Vector3 Abs(Vector3 v) => new Vector3(Mathf.Abs(v.x), Mathf.Abs(v.y), Mathf.Abs(v.z));
+    }
+
+    public class SphereCollider : Collider
+    {
+        public Vector3 center;
+        public float radius = 0.5f;
+        internal Vector3 WorldCenter => transform.TransformPoint(center);
+        internal float WorldRadius
+        {
+            get { Vector3 s = transform.lossyScale; return radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z))); }
+        }
+        public override Bounds bounds => new Bounds(WorldCenter, Vector3.one * (2f * WorldRadius));
+        internal override bool Contains(Vector3 p) => Vector3.Distance(p, WorldCenter) <= WorldRadius;
+
+        internal override bool RayHit(Vector3 origin, Vector3 dir, out float distance)
+        {
+            Vector3 oc = origin - WorldCenter;
+            float b = Vector3.Dot(oc, dir), c = oc.sqrMagnitude - WorldRadius * WorldRadius;
+            float disc = b * b - c;
+            distance = 0;
+            if (disc < 0) return false;
+            distance = -b - Mathf.Sqrt(disc);
+            return distance >= 0;
+        }
+    }
+
+    public struct RaycastHit
+    {
+        public Collider collider;
+        public Vector3 point;
+        public float distance;
+    }
+
+    public class Collision
+    {
+        public Collider collider;
+        public GameObject gameObject => collider.gameObject;
+        public Transform transform => collider.transform;
+    }
+
+    public static class Physics
+    {
+        public static Vector3 gravity = new Vector3(0, -9.81f, 0);
+        internal static readonly HashSet<(Collider, Collider)> contacts = new();
+
+        static List<Collider> Colliders() =>
+            Scene.objects.Where(go => !go.destroyed && go.activeInHierarchy)
+                .SelectMany(go => go.components.OfType<Collider>())
+                .Where(c => c.enabled && !c.destroyed).ToList();
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance)
+        {
+            hitInfo = new RaycastHit();
+            Vector3 dir = direction.normalized;
+            float best = float.MaxValue;
+            foreach (var c in Colliders())
+            {
+                if (c.Contains(origin)) continue;
+                if (c.RayHit(origin, dir, out float d) && d <= distance && d < best)
+                {
+                    best = d;
+                    hitInfo = new RaycastHit { collider = c, distance = d, point = origin + dir * d };
+                }
+            }
+            return hitInfo.collider != null;
+        }
+
+        static bool Overlap(Collider a, Collider b)
+        {
+            if (a is SphereCollider sa && b is SphereCollider sb)
+                return Vector3.Distance(sa.WorldCenter, sb.WorldCenter) <= sa.WorldRadius + sb.WorldRadius;
+            if (a is SphereCollider s1) return SphereBox(s1, b.bounds);
+            if (b is SphereCollider s2) return SphereBox(s2, a.bounds);
+            return a.bounds.Intersects(b.bounds);
+        }
+
+        static bool SphereBox(SphereCollider s, Bounds box)
+        {
+            Vector3 c = s.WorldCenter, p = new Vector3(
+                Mathf.Clamp(c.x, box.min.x, box.max.x), Mathf.Clamp(c.y, box.min.y, box.max.y), Mathf.Clamp(c.z, box.min.z, box.max.z));
+            return Vector3.Distance(c, p) <= s.WorldRadius;
+        }
+
+        // One fixed step: bodies move, then overlapping pairs get their enter and exit messages.
+        internal static void Step()
+        {
+            float dt = Time.fixedDeltaTime;
+            foreach (var go in Scene.objects.ToArray())
+            {
+                if (go.destroyed || !go.activeInHierarchy || !(go.GetComponent<Rigidbody>() is Rigidbody rb) || rb.isKinematic) continue;
+                if (rb.useGravity) rb.velocity += gravity * dt;
+                rb.velocity *= Mathf.Clamp01(1f - rb.drag * dt);
+                rb.transform.position += rb.velocity * dt;
+            }
+
+            var cols = Colliders();
+            var now = new HashSet<(Collider, Collider)>();
+            for (int i = 0; i < cols.Count; i++)
+                for (int j = i + 1; j < cols.Count; j++)
+                {
+                    Collider a = cols[i], b = cols[j];
+                    Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                    if ((ra == null && rb == null) || ra == rb) continue;
+                    if (Overlap(a, b)) now.Add((a, b));
+                }
+            foreach (var pair in now)
+                if (!contacts.Contains(pair)) Notify(pair, "Enter");
+            foreach (var pair in contacts.ToArray())
+                if (!now.Contains(pair) && pair.Item1 && pair.Item2 && pair.Item1.enabled && pair.Item2.enabled) Notify(pair, "Exit");
+            contacts.Clear();
+            contacts.UnionWith(now);
+        }
+
+        static void Notify((Collider a, Collider b) pair, string phase)
+        {
+            bool trigger = pair.a.isTrigger || pair.b.isTrigger;
+            if (!trigger && phase == "Exit") return;
+            Deliver(pair.a, pair.b, trigger, phase);
+            Deliver(pair.b, pair.a, trigger, phase);
+        }
+
+        // The message goes to the collider's object and, if different, to its rigidbody's object.
+        static void Deliver(Collider self, Collider other, bool trigger, string phase)
+        {
+            if (!self || !other) return;
+            object arg = trigger ? other : (object)new Collision { collider = other };
+            string message = (trigger ? "OnTrigger" : "OnCollision") + phase;
+            Scene.Send(self.gameObject, message, arg);
+            var rb = self.attachedRigidbody;
+            if (rb != null && rb.gameObject != self.gameObject) Scene.Send(rb.gameObject, message, arg);
+        }
+    }
+}
