@@ -170,6 +170,7 @@ public static class Level0
         Vector3 p = LighthousePosition(n);
         var go = Obj("SavePoint" + n, null, p.x, p.y, p.z);
         Sphere(go, 8, true);
+        Rend(go);
         go.AddComponent<AudioSource>();
         var cp = go.AddComponent<Checkpoint>();
         cp.CheckpointNum = n;
@@ -342,6 +343,90 @@ public static class Level0
         coins.PosColor = Color.green;
         coins.NegColor = Color.red;
         coins.NormColor = Color.white;
+
+        World(pivot.transform, shipCamera, joystick, gui.GetComponent<Animation>());
+    }
+
+    public static Gate Gate(string name)
+    {
+        var gate = Obj(name).AddComponent<Gate>();
+        gate.Gate1 = Obj("Gate1", gate.transform).transform;
+        gate.Gate2 = Obj("Gate2", gate.transform).transform;
+        gate.Gate1.localEulerAngles = new Vector3(0, 270, 0);
+        gate.Gate2.localEulerAngles = new Vector3(0, 90, 0);
+        return gate;
+    }
+
+    // A quest's icon on the world map, with its medal stars (hidden at scale 0) and replay dialog.
+    public static QuestIcon Icon(string name, string quest, float x, WorldMap map)
+    {
+        var t = GuiTex(name, null, x, 0.5f);
+        var icon = t.gameObject.AddComponent<QuestIcon>();
+        icon.Quest = quest;
+        icon.Map = map;
+        icon.Bstar = Obj("Bstar", t.transform).transform;
+        icon.Sstar = Obj("Sstar", t.transform).transform;
+        icon.Gstar = Obj("Gstar", t.transform).transform;
+        icon.Bstar.localScale = icon.Sstar.localScale = icon.Gstar.localScale = Vector3.zero;
+        icon.Dialog = Obj(name + "Dialog", t.transform).AddComponent<Animation>();
+        icon.Okay = GuiTex(name + "Okay", t.transform, 0.4f, 0.2f);
+        icon.Cancel = GuiTex(name + "Cancel", t.transform, 0.6f, 0.2f);
+        return icon;
+    }
+
+    // The rest of the world the quests find by name: the world map and quest icons, the shop's
+    // marker and icon, the sea gates, the treasure spawner, the cavern and the landmarks.
+    static void World(Transform pivot, ShipCamera cam, FloatingJoystick joystick, Animation gui)
+    {
+        var world = Obj("WorldMap").AddComponent<WorldMap>();
+        world.Cam = cam;
+        world.CamTarget = Obj("MapTarget", null, 0, 300, 0).transform;
+        world.JoyStick = joystick;
+        world.Gui = gui;
+        world.WorldLayers = 1;
+        world.MapLayers = 2;
+        world.MapButton = GuiTex("MapButton", null, 0.95f, 0.75f).gameObject.AddComponent<Button>();
+        Icon("QuestIconCatan", "Quest3", 0.1f, world);
+        Icon("QuestIconTikenharu", "Quest4", 0.2f, world);
+        Icon("QuestIconKraken", "Quest5", 0.3f, world);
+        Icon("QuestIconTerasia", "Quest6", 0.4f, world);
+        Icon("QuestIconBattle", "Quest9", 0.5f, world);
+        Icon("QuestIconGiant", "Quest10", 0.6f, world);
+        Icon("QuestIconGreyLand", "Quest11", 0.7f, world);
+        Icon("QuestIconCastle", "Quest12", 0.8f, world);
+
+        var marker = Obj("ShopTrigger", null, 100, 2.1f, -100);
+        marker.AddComponent<Animation>();
+        Sphere(marker, 6, true).enabled = false;
+        marker.AddComponent<ShopTrigger>();
+        GuiTex("ShopIcon", null, 0.05f, 0.75f).gameObject.AddComponent<ShopIconDisable>();
+
+        foreach (var name in new[] { "SanPedroGate", "CatanGate", "TikenharuGate", "TeraGate", "GreyGate1", "GreyGate2", "Gate" })
+            Gate(name);
+
+        var treasures = Obj("Treasures").AddComponent<TreasureSpawner>();
+        treasures.Chest = Prefab("Chest");
+        Box(treasures.Chest, 2, 2, 2, true);
+        treasures.Chest.AddComponent<Treasure>();
+        var locations = new Transform[13];
+        for (int i = 0; i < 13; i++) locations[i] = Obj("TreasureLoc" + (i + 1), treasures.transform, 50 * i, 2.1f, 500).transform;
+        treasures.TreasureLoc1 = locations[0]; treasures.TreasureLoc2 = locations[1]; treasures.TreasureLoc3 = locations[2];
+        treasures.TreasureLoc4 = locations[3]; treasures.TreasureLoc5 = locations[4]; treasures.TreasureLoc6 = locations[5];
+        treasures.TreasureLoc7 = locations[6]; treasures.TreasureLoc8 = locations[7]; treasures.TreasureLoc9 = locations[8];
+        treasures.TreasureLoc10 = locations[9]; treasures.TreasureLoc11 = locations[10]; treasures.TreasureLoc12 = locations[11];
+        treasures.TreasureLoc13 = locations[12];
+
+        var cavern = Obj("Cavern", null, -500, 0, 500);
+        Box(cavern, 60, 20, 60, true);
+        var transition = cavern.AddComponent<CavernTransition>();
+        transition.Blackout = Rend(Obj("Blackout", cavern.transform));
+        transition.Blackout.sharedMaterial.color = new Color(0, 0, 0, 0);
+        transition.Cover = Rend(Obj("Cover", cavern.transform));
+        transition.River = Rend(Obj("River", cavern.transform));
+
+        foreach (var name in new[] { "LighthouseZone2", "LighthouseZone10", "GreyCastle" }) Rend(Obj(name));
+        for (int i = 1; i <= 2; i++) Rend(Obj("CastlePart" + i)).gameObject.tag = "CastlePart";
+        Obj("WaterfallDoor", null, 400, 0, 500).AddComponent<Animator>();
     }
 
     // Quest0, the tutorial, with its messages, start button, harbour area and first quest marker.
