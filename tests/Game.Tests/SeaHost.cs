@@ -78,7 +78,8 @@ public abstract class SeaHost : Host
         }
         if (typeof(T).GetField("currentWaypoint") != null) Set(ship, "currentWaypoint", 1);
         var hull = Level0.Obj("Hull", go.transform);
-        Level0.Box(hull, 4, 3, 10, true);
+        Vector3 size = go.transform.rotation * new Vector3(4, 3, 10);
+        Level0.Box(hull, Mathf.Abs(size.x), 3, Mathf.Abs(size.z), true);
         var h = hull.AddComponent<H>();
         foreach (var f in typeof(H).GetFields().Where(f => f.FieldType == typeof(T))) f.SetValue(h, ship);
         return ship;
@@ -109,8 +110,9 @@ public abstract class SeaHost : Host
         return ball;
     }
 
-    // No script threw or logged an error.
-    protected static void NoErrors() => Assert.DoesNotContain(Debug.messages, m => m.StartsWith("Error"));
+    // No script threw or logged an error (but the ones named, which Unity logs too).
+    protected static void NoErrors(params string[] but) =>
+        Assert.DoesNotContain(Debug.messages, m => m.StartsWith("Error") && !but.Any(m.Contains));
 
     protected static int Count(string tag) => GameObject.FindGameObjectsWithTag(tag).Length;
 }
