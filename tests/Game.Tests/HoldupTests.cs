@@ -62,6 +62,15 @@ public class HoldupTests : SeaHost
         return root;
     }
 
+    // A game saved at the first lighthouse with this ship's health and the purse.
+    static void Saved(int health, int coins)
+    {
+        PlayerPrefs.SetInt("Location", 1);
+        PlayerPrefs.SetInt("Health", health);
+        PlayerPrefs.SetInt("Ammo", 100);
+        PlayerPrefs.SetInt("Coins", coins);
+    }
+
     static HoldUp Enter(int area)
     {
         Player.transform.position = AreaPos(area);
@@ -108,9 +117,9 @@ public class HoldupTests : SeaHost
     [Fact]
     public void PayingCosts400OrAllThatIsLeftAndTheSameHoldupComesBackElsewhere()
     {
+        Saved(50, 500);
         LoadSea(HoldupScene);
         var shop = Find<Shop>("Shop");
-        shop.Coins = 500;
         var holdup = Enter(2);
         Choose(d => d.PayButton);
         Assert.False(Find<FloatingJoystick>("Joystick").enabled);
@@ -163,11 +172,11 @@ public class HoldupTests : SeaHost
     [Fact]
     public void ThePlayersDeathEndsTheHoldupUnsavedAndItCanComeAgain()
     {
+        Saved(1, 0);
         LoadSea(HoldupScene);
         var holdup = Enter(1);
         var spawner = Find<HoldupSpawner>("HoldUps");
         var ship = Player.GetComponent<ShipControl>();
-        ship.Health = 1;
         Choose(d => d.FightButton);
 
         Until(() => ship.Dying, 200);

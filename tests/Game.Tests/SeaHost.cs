@@ -37,7 +37,7 @@ public abstract class SeaHost : Host
     // An enemy ship of class T with hull H at p facing yaw: rigidbody (drag 1), sound, a model that
     // sinks, a wake, a drop prefab, guns (the lower half of SideCannonN to port, the upper half to
     // starboard, and the bow pair), four waypoints (8 units ahead, then a 200-unit square) and a
-    // 4×3×10 hull trigger.
+    // 4×3×10 hull trigger (its box turned with the yaw, since the stand-in's boxes are axis-aligned).
     protected static T Warship<T, H>(Vector3 p, float yaw, int health, Rigidbody ball, string name = null)
         where T : MonoBehaviour, new() where H : MonoBehaviour, new()
     {
