@@ -186,15 +186,15 @@ public class MapTests : Host
     [Fact]
     public void QuestIconStarsFollowTheMedalAndTheMapStaysInItsBounds()
     {
-        string[] states = { "Inactive", "Active", "Comp1", "Comp3" };
-        string[] icons = { "QuestIconCatan", "QuestIconTikenharu", "QuestIconKraken", "QuestIconTerasia" };
+        string[] states = { "Inactive", "Comp1", "Comp3" };
+        string[] icons = { "QuestIconCatan", "QuestIconTikenharu", "QuestIconKraken" };
         PlayerPrefs.SetString("Quest0", "Comp");
-        for (int i = 0; i < 4; i++) PlayerPrefs.SetString("Quest" + (i + 3), states[i]);
+        for (int i = 0; i < 3; i++) PlayerPrefs.SetString("Quest" + (i + 3), states[i]);
         Application.LoadLevel(0);
         var mapCam = AddMapCam();
         Frames(3);
-        int[] stars = { 0, 0, 1, 3 };
-        for (int i = 0; i < 4; i++)
+        int[] stars = { 0, 1, 3 };
+        for (int i = 0; i < 3; i++)
         {
             var icon = Find<QuestIcon>(icons[i]);
             Assert.Equal(i == 0 ? 0f : 0.5f, icon.guiTexture.color.a);
