@@ -39,43 +39,34 @@ public class MapTests : Host
     {
         var pivot = Level0.Obj("CameraPivot", null, 10, 0, 10);
         pivot.transform.localEulerAngles = new Vector3(0, 90, 0);
-        MiniMap map = null;
-        MiniMapOLD old = null;
-        foreach (bool isOld in new[] { false, true })
+        Vector3 near = new Vector3(10, 11, 30), far = new Vector3(10, 11, 200);
+        MiniMap Map(bool active, Vector3 challenge)
         {
-            var go = Level0.Obj(isOld ? "OldMap" : "Map");
-            var cam = Level0.Obj("MapCamera").transform;
-            var markerA = Level0.Obj("Marker");
-            var markerB = Level0.Obj("ChallengeMarker");
-            Level0.Rend(markerA);
-            Level0.Rend(markerB);
-            if (isOld)
-            {
-                old = go.AddComponent<MiniMapOLD>();
-                (old.CamPivot, old.MapCam, old.Marker, old.ChallengeMarker, old.MapRadius) = (pivot.transform, cam, markerA, markerB, 60);
-                (old.MarkerTex, old.ArrowTex, old.Mat, old.transparency) = (Level0.Tex("M"), Level0.Tex("A"), new Material(), 0.4f);
-                (old.Objective, old.Challenge, old.ChallengeActive) = (new Vector3(40, 11, 10), new Vector3(10, 11, 200), true);
-            }
-            else
-            {
-                map = go.AddComponent<MiniMap>();
-                (map.CamPivot, map.MapCam, map.Marker, map.ChallengeMarker, map.MapRadius) = (pivot.transform, cam, markerA, markerB, 60);
-                (map.MarkerTex, map.ArrowTex) = (Level0.Tex("M"), Level0.Tex("A"));
-                (map.Objective, map.Challenge) = (new Vector3(40, 11, 10), new Vector3(10, 11, 200));
-            }
+            var map = Level0.Obj("Map").AddComponent<MiniMap>();
+            (map.CamPivot, map.MapCam, map.MapRadius) = (pivot.transform, Level0.Obj("MapCamera").transform, 60);
+            (map.MarkerTex, map.ArrowTex) = (Level0.Tex("Marker"), Level0.Tex("Arrow"));
+            (map.Marker, map.ChallengeMarker) = (Level0.Obj("Marker"), Level0.Obj("ChallengeMarker"));
+            Level0.Rend(map.Marker);
+            Level0.Rend(map.ChallengeMarker);
+            (map.Objective, map.Challenge, map.ChallengeActive) = (new Vector3(40, 11, 10), challenge, active);
+            return map;
         }
+        MiniMap hidden = Map(false, far), shown = Map(true, near), model = Map(true, far);
+        model.enabled = false;
+        var old = model.gameObject.AddComponent<MiniMapOLD>();
+        (old.CamPivot, old.MapCam, old.Marker, old.ChallengeMarker, old.MapRadius) = (model.CamPivot, model.MapCam, model.Marker, model.ChallengeMarker, 60);
+        (old.MarkerTex, old.ArrowTex, old.Objective, old.Challenge, old.ChallengeActive) = (model.MarkerTex, model.ArrowTex, model.Objective, far, true);
+        (old.Mat, old.transparency) = (new Material(), 0.4f);
         Frames(1);
-        Assert.Equal(new Vector3(10, 100, 10), map.MapCam.position);
-        Assert.Equal(90f, map.MapCam.localEulerAngles.y, 3);
-        Assert.Equal(new Vector3(10, 11, 70), map.ChallengeMarker.transform.position);
-        Assert.Same(map.ArrowTex, map.ChallengeMarker.renderer.sharedMaterial.mainTexture);
-        Assert.False(map.ChallengeMarker.renderer.enabled);
-        map.ChallengeActive = true; // as a replay sets it
-        map.Challenge = new Vector3(10, 11, 30);
-        Frames(1);
-        Assert.True(map.ChallengeMarker.renderer.enabled);
-        Assert.Equal(map.Challenge, map.ChallengeMarker.transform.position);
-        Assert.Same(map.MarkerTex, map.ChallengeMarker.renderer.sharedMaterial.mainTexture);
+
+        Assert.Equal(new Vector3(10, 100, 10), hidden.MapCam.position);
+        Assert.Equal(90f, hidden.MapCam.localEulerAngles.y, 3);
+        Assert.Equal(new Vector3(10, 11, 70), hidden.ChallengeMarker.transform.position);
+        Assert.Same(hidden.ArrowTex, hidden.ChallengeMarker.renderer.sharedMaterial.mainTexture);
+        Assert.False(hidden.ChallengeMarker.renderer.enabled);
+        Assert.True(shown.ChallengeMarker.renderer.enabled);
+        Assert.Equal(near, shown.ChallengeMarker.transform.position);
+        Assert.Same(shown.MarkerTex, shown.ChallengeMarker.renderer.sharedMaterial.mainTexture);
 
         Assert.Equal(0.4f, old.Mat.color.a);
         Assert.Equal(old.Objective, old.Marker.transform.position);
@@ -103,6 +94,10 @@ public class MapTests : Host
         objective.Map = map;
         var challenge = Level0.GuiTex("ChallengeIcon", null, 0, 0).gameObject.AddComponent<ChallengeIcon>();
         challenge.Map = map;
+        var activeMap = Level0.Obj("ReplayMap").AddComponent<MiniMap>();
+        (activeMap.enabled, activeMap.ChallengeActive) = (false, true);
+        var shownChallenge = Level0.GuiTex("ChallengeIcon2", null, 0, 0).gameObject.AddComponent<ChallengeIcon>();
+        shownChallenge.Map = activeMap;
         var icon = Level0.GuiTex("MapIcon", null, 0, 0).gameObject.AddComponent<MapIcon>();
         icon.Target = Level0.Obj("Point", null, 0, 0, 20).transform;
         Frames(1);
@@ -122,9 +117,7 @@ public class MapTests : Host
             Assert.Equal(0.5f, t.transform.position.y, 4);
         }
         Assert.False(challenge.guiTexture.enabled);
-        map.ChallengeActive = true;
-        Frames(1);
-        Assert.True(challenge.guiTexture.enabled);
+        Assert.True(shownChallenge.guiTexture.enabled);
     }
 
     static MapCam AddMapCam()

@@ -131,6 +131,9 @@ public class MenuTests : Host
         Frames(1);
         Assert.Equal("Closed", menu.MenuMode);
         Assert.Equal(1f, Time.timeScale);
+        OpenWithEscape(menu);
+        Tap(menu.Pause);
+        Assert.Equal("Closed", menu.MenuMode);
     }
 
     [Fact]
