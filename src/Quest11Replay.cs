@@ -35,7 +35,7 @@ public class Quest11Replay : MonoBehaviour
         Joystick = GameObject.Find("Joystick").GetComponent(typeof(FloatingJoystick)) as FloatingJoystick;
         Cam = GameObject.Find("CameraPivot").GetComponent(typeof(ShipCamera)) as ShipCamera;
         Map = GameObject.Find("Map").GetComponent(typeof(MiniMap)) as MiniMap;
-        QuestGate = GameObject.Find("TikenharuGate").GetComponent(typeof(Gate)) as Gate;
+        QuestGate = GameObject.Find("GreyGate1").GetComponent(typeof(Gate)) as Gate;
         Music = GameObject.Find("Music").GetComponent(typeof(MusicMan)) as MusicMan;
         Icon = GameObject.Find("QuestIconGreyLand").GetComponent(typeof(QuestIcon)) as QuestIcon;
         Player = GameObject.FindWithTag("Player").GetComponent(typeof(Transform)) as Transform;

@@ -102,7 +102,7 @@ public class Quest12Replay : MonoBehaviour
 
 		this.Joystick.enabled = true;
 
-		Map.Objective = new Vector3(424, 11, 515);
+		Map.Challenge = new Vector3(424, 11, 515);
 
 		while(!this.StartTrigger.enter)
 		{
