@@ -132,11 +132,11 @@ public abstract class ReplayHost : Host
         }
     }
 
-    // Comes up 16 units astern of the target, bow on, and fires the bow guns.
-    protected static void Fire(Component target)
+    // Comes up astern of the target, bow on, and fires the bow guns.
+    protected static void Fire(Component target, float distance = 16)
     {
         Vector3 t = target.transform.position;
-        Player.transform.position = new Vector3(t.x, 2.1f, t.z - 16);
+        Player.transform.position = new Vector3(t.x, 2.1f, t.z - distance);
         Player.transform.rotation = Quaternion.identity;
         Tap(Find<GUITexture>("FireForward"));
         Frames(30);
@@ -153,15 +153,15 @@ public abstract class ReplayHost : Host
 
     protected static bool Played(Component c, string clip = "SpeechBubble") => c.GetComponent<Animation>().LastPlayed == clip;
 
-    // The replay finished: silver medal saved and shown, challenge marker hidden.
-    protected static void AssertSilver(Component replay, string quest, QuestIcon icon, bool saved = true)
+    // The replay finished: the medal raised, saved and shown, the challenge marker hidden.
+    protected static void AssertMedal(Component replay, string quest, QuestIcon icon, string medal = "Comp2", bool saved = true)
     {
         Until(() => replay == null);
         Frames(1);
-        Assert.Equal("Comp2", PlayerPrefs.GetString(quest));
-        if (saved) Assert.Contains("string\t" + quest + "\tComp2", SavedFile);
+        Assert.Equal(medal, PlayerPrefs.GetString(quest));
+        if (saved) Assert.Contains("string\t" + quest + "\t" + medal, SavedFile);
         Assert.Equal(0.3f, icon.Sstar.localScale.x, 3);
-        Assert.Equal(0f, icon.Gstar.localScale.x);
+        Assert.Equal(medal == "Comp3" ? 0.3f : 0f, icon.Gstar.localScale.x, 3);
         Assert.False(Map.ChallengeActive);
         Assert.False(Map.ChallengeMarker.renderer.enabled);
         Assert.Empty(Debug.messages.FindAll(m => m.StartsWith("Error")));
