@@ -44,8 +44,12 @@ public abstract class ReplayHost : Host
 
     // ---- editor data: the children of a quest prefab, placed in world units ----
 
-    protected static Transform Point(GameObject quest, string name, float x, float z, float y = 2.1f) =>
-        Level0.Obj(name, quest.transform, x, y, z).transform;
+    protected static Transform Point(GameObject quest, string name, float x, float z, float y = 2.1f)
+    {
+        var t = Level0.Obj(name, quest.transform).transform;
+        t.position = new Vector3(x, y, z);
+        return t;
+    }
 
     protected static T Area<T>(GameObject quest, string name, float x, float z) where T : Component, new()
     {
