@@ -174,4 +174,119 @@ public class WorldTests : Host
         Assert.True(cavern.River.enabled);
         Assert.True(Vector3.Distance(Player.transform.position, cavern.transform.position) > 100);
     }
+
+    // A spawner (60 wide) and its "DolphinArea" prefab: a 200-wide area, four waypoints 40 out on
+    // the diagonals, the pod, and a group with one dolphin that follow it.
+    static DolphinSpawner Dolphins(float z, float size = 60)
+    {
+        var area = Level0.Prefab("DolphinArea");
+        Level0.Box(area, 200, 20, 200, true);
+        var pod = Level0.Obj("Pod", area.transform).AddComponent<DolphinPodMovement>();
+        pod.DolphinArea = area.AddComponent<AreaTrigger>();
+        pod.currentWaypoint = 1;
+        pod.Waypoint1 = Level0.Obj("Waypoint1", area.transform, 40, 0, 40).transform;
+        pod.Waypoint2 = Level0.Obj("Waypoint2", area.transform, 40, 0, -40).transform;
+        pod.Waypoint3 = Level0.Obj("Waypoint3", area.transform, -40, 0, -40).transform;
+        pod.Waypoint4 = Level0.Obj("Waypoint4", area.transform, -40, 0, 40).transform;
+        var group = Level0.Obj("Group", area.transform).AddComponent<DolphinGroup>();
+        group.Target = pod.transform;
+        var dolphin = Level0.Obj("Dolphin", group.transform);
+        var anim = dolphin.AddComponent<Animation>();
+        anim.AddClip("Swim", 1);
+        anim.AddClip("Jump", 0.5f);
+        dolphin.AddComponent<Dolphin>().Pod = pod.transform;
+        var spawner = Level0.Obj("DolphinSpawner", null, 0, 0, z);
+        Level0.Box(spawner, size, 20, size, true);
+        spawner.AddComponent<DolphinSpawner>().Dolphins = area;
+        return spawner.GetComponent<DolphinSpawner>();
+    }
+
+    static T InPod<T>() where T : Component =>
+        GameObject.Find("DolphinArea(Clone)").transform.Cast<Transform>().Select(t => t.GetComponent<T>()).First(c => c != null);
+
+    static void SailTo(float z) { Player.transform.position = new Vector3(0, 2.1f, z); Frames(2); }
+
+    [Fact]
+    public void APodOfDolphinsMeetsTheShipEscortsItAndLeavesFiveSecondsAfterIt()
+    {
+        NewGame();
+        Dolphins(200, 200);
+        SailTo(200);
+        var pod = InPod<DolphinPodMovement>();
+
+        Touch(200, 200, TouchPhase.Began);
+        Frames(1);
+        Touch(200, 280, TouchPhase.Moved);
+        Frames(500);
+        var ship = Player.transform;
+        Assert.True(ship.position.z > 260);
+        Assert.InRange(Vector3.Distance(pod.transform.position, ship.position + ship.forward * 25), 0, 25);
+
+        Input.SetTouches();
+        SailTo(600);
+        Frames(240);
+        Assert.NotNull(GameObject.Find("DolphinArea(Clone)"));
+        Frames(10);
+        Assert.Null(GameObject.Find("DolphinArea(Clone)"));
+    }
+
+    [Fact]
+    public void OnePodAtATimeOnlyForThePlayerLoopingItsWaypointsWhileTheShipIsStill()
+    {
+        NewGame();
+        Dolphins(200);
+        Dolphins(400);
+        var crate = Body("Crate", "Untagged");
+        crate.transform.position = new Vector3(0, 0, 200);
+        Frames(2);
+        Assert.Null(GameObject.Find("DolphinArea(Clone)"));
+
+        SailTo(200);
+        var first = GameObject.Find("DolphinArea(Clone)");
+        var pod = InPod<DolphinPodMovement>();
+        var visited = new List<int>();
+        Until(() =>
+        {
+            if (visited.LastOrDefault() != pod.currentWaypoint) visited.Add(pod.currentWaypoint);
+            return visited.Count == 5;
+        });
+        Assert.Equal(new[] { 1, 2, 3, 4, 1 }, visited);
+        Assert.True(pod.Inside);
+
+        // The next spawner replaces the pod, and the first one's leaving does not take it.
+        SailTo(400);
+        var second = GameObject.Find("DolphinArea(Clone)");
+        Assert.True(first == null && second != null);
+        Frames(300);
+        Assert.NotNull(second);
+    }
+
+    [Fact]
+    public void EachDolphinSwimsOneToFiveCyclesThenJumpsAndTurnsWithThePod()
+    {
+        NewGame();
+        Dolphins(200);
+        SailTo(200);
+        var dolphin = InPod<DolphinGroup>().transform.Cast<Transform>().Single();
+        var anim = dolphin.GetComponent<Animation>();
+        dolphin.eulerAngles = new Vector3(30, 0, 0);
+        var pod = InPod<DolphinPodMovement>().transform;
+        string last = null;
+        var jumps = new List<float>();
+        for (int i = 0; i < 3000; i++)
+        {
+            Frames(1);
+            if (anim.LastPlayed == last) continue;
+            Assert.Equal(last == "Jump" ? "Swim" : "Jump", anim.LastPlayed);
+            if (anim.LastPlayed == "Jump") jumps.Add(Time.time);
+            last = anim.LastPlayed;
+            Assert.Equal(pod.eulerAngles.y, dolphin.eulerAngles.y, 2);
+            Assert.Equal(30, dolphin.eulerAngles.x, 2);
+        }
+        var gaps = jumps.Zip(jumps.Skip(1), (a, b) => b - a - 0.5f).ToList();
+        Assert.True(gaps.Count > 10);
+        Assert.All(gaps, g => Assert.Contains((float)System.Math.Round(g, 1), new[] { 1f, 2f, 3f, 4f, 5f }));
+        Assert.Contains(gaps, g => g > 3.9f);
+        Assert.Contains(gaps, g => g < 1.1f);
+    }
 }
