@@ -204,6 +204,15 @@ public class WorldTests : Host
     static T InPod<T>() where T : Component =>
         GameObject.Find("DolphinArea(Clone)").transform.Cast<Transform>().Select(t => t.GetComponent<T>()).First(c => c != null);
 
+    // A small sea for the pods: the joystick, left alone, and a player's hull.
+    static void Sea()
+    {
+        var joystick = Level0.Obj("Joystick").AddComponent<FloatingJoystick>();
+        joystick.Wheel = Level0.GuiTex("Wheel", joystick.transform, 0, 0);
+        joystick.Joy = Level0.GuiTex("Joy", joystick.transform, 0, 0);
+        Body("Ship", "Player");
+    }
+
     static void SailTo(float z) { Player.transform.position = new Vector3(0, 2.1f, z); Frames(2); }
 
     [Fact]
@@ -233,7 +242,7 @@ public class WorldTests : Host
     [Fact]
     public void OnePodAtATimeOnlyForThePlayerLoopingItsWaypointsWhileTheShipIsStill()
     {
-        NewGame();
+        Sea();
         Dolphins(200);
         Dolphins(400);
         var crate = Body("Crate", "Untagged");
@@ -264,7 +273,7 @@ public class WorldTests : Host
     [Fact]
     public void EachDolphinSwimsOneToFiveCyclesThenJumpsAndTurnsWithThePod()
     {
-        NewGame();
+        Sea();
         Dolphins(200);
         SailTo(200);
         var dolphin = InPod<DolphinGroup>().transform.Cast<Transform>().Single();
