@@ -69,4 +69,71 @@ public class EffectTests : Host
             () => ramirez == null, () => wreck == null);
         Assert.Equal(new[] { 2.02f, 1.52f, 2.02f, 2.52f, 4.02f, 5.02f }, times);
     }
+
+    // Where a world point lands in the camera's clip space, as depth over w (-1 is the near plane).
+    static float Depth(Camera cam, Vector3 p)
+    {
+        Vector3 v = cam.worldToCameraMatrix.MultiplyPoint(p);
+        Vector4 clip = cam.projectionMatrix * new Vector4(v.x, v.y, v.z, 1);
+        return clip.z / clip.w;
+    }
+
+    [Fact]
+    public void TheWaterCameraClipsAtTheWaterAndTheQueuesAndFrameRateAreSet()
+    {
+        var water = Level0.Obj("Water", null, 0, 2, 0);
+        var surface = Level0.Rend(water).sharedMaterial;
+        water.AddComponent<WaterRenderQueue>().queue = 2900;
+        var skyObj = Level0.Obj("Sky");
+        var sky = Level0.Rend(skyObj).sharedMaterial;
+        skyObj.AddComponent<RenderQueue>();
+        var camObj = Level0.Obj("WaterCamera", null, 0, 20, -30);
+        camObj.transform.eulerAngles = new Vector3(30, 0, 0);
+        var cam = camObj.AddComponent<Camera>();
+        camObj.AddComponent<ObliqueNear>().plane = water.transform;
+        Level0.Obj("Settings").AddComponent<FPSlimit>();
+        Assert.True(Depth(cam, new Vector3(0, 2, 10)) > -0.9f);
+
+        Frames(2);
+        Assert.Equal(2900, surface.renderQueue);
+        Assert.Equal(3000, sky.renderQueue);
+        Assert.Equal(40, Application.targetFrameRate);
+        Assert.Equal(-1f, Depth(cam, new Vector3(0, 2, 10)), 3);
+        Assert.Equal(-1f, Depth(cam, new Vector3(-8, 2, 25)), 3);
+        Assert.InRange(Depth(cam, new Vector3(0, 1, 10)), -1f, 1f);
+        Assert.True(Depth(cam, new Vector3(0, 3, 10)) < -1f);
+    }
+
+    // An object with a renderer and children: the script's renderer, two children with one
+    // grandchild, and the materials' queues as found (2000).
+    static Material[] Family<T>(string name, bool children) where T : Component, new()
+    {
+        var parent = Level0.Obj(name);
+        var child = Level0.Obj(name + "Child1", parent.transform);
+        var mats = new[] { Level0.Rend(parent), Level0.Rend(child), Level0.Rend(Level0.Obj(name + "Child2", parent.transform)),
+            Level0.Rend(Level0.Obj(name + "Grandchild", child.transform)) }.Select(r => r.sharedMaterial).ToArray();
+        var script = parent.AddComponent<T>();
+        if (script is RenderQueue rq) { rq.queue = 2500; rq.applyToChildren = children; }
+        if (script is WaterRenderQueue wq) { wq.queue = 2500; wq.applyToChildren = children; }
+        return mats;
+    }
+
+    [Fact]
+    public void QueuesGoToDirectChildrenWhenAskedAndOnlyTheEveryFrameScriptKeepsThem()
+    {
+        var island = Family<RenderQueue>("Island", true);
+        var reef = Family<WaterRenderQueue>("Reef", true);
+        Level0.Obj("Empty").AddComponent<RenderQueue>();
+        Level0.Obj("EmptyWater").AddComponent<WaterRenderQueue>();
+        Frames(1);
+        Assert.Equal(new[] { 2000, 2500, 2500, 2000 }, island.Select(m => m.renderQueue));
+        Assert.Equal(new[] { 2000, 2500, 2500, 2000 }, reef.Select(m => m.renderQueue));
+        Assert.Equal(2, Debug.messages.Count(m => m.StartsWith("No renderer found on this GameObject")));
+
+        island[1].renderQueue = reef[1].renderQueue = 2000;
+        Frames(1);
+        Assert.Equal(2500, island[1].renderQueue);
+        Assert.Equal(2000, reef[1].renderQueue);
+        Assert.DoesNotContain(Debug.messages, m => m.StartsWith("Error"));
+    }
 }
