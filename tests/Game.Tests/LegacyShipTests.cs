@@ -171,4 +171,27 @@ public class LegacyShipTests : Host
         Frames(2);
         Assert.True((GameObject)ship.gameObject == null);
     }
+
+    [Fact]
+    public void TheTiltRollsTheBallAndTheFollowerEasesOntoItsTargetInXAndY()
+    {
+        var ball = Level0.Obj("Ball");
+        ball.AddComponent<Rigidbody>().useGravity = false;
+        Level0.Sphere(ball, 0.5f, false);
+        ball.AddComponent<RollABall>().speed = 100;
+        var follower = Level0.Obj("Follower", null, 0, 0, 7).AddComponent<SmoothFollow2D>();
+        follower.target = Level0.Obj("Target", null, 10, -5, 3).transform;
+
+        Frames(10);
+        Assert.Equal(Vector3.zero, ball.transform.position);
+        Assert.InRange(follower.transform.position.x, 1, 9);
+        Input.SetAcceleration(new Vector3(0.3f, -0.4f, 0));
+        Frames(50);
+        Vector3 travel = ball.transform.position;
+        Assert.Equal(0.8f, travel.normalized.x, 3);
+        Assert.Equal(0.6f, travel.normalized.z, 3);
+        Assert.Equal(travel.magnitude / Mathf.PI * 360, Mathf.Acos(ball.transform.up.y) * Mathf.Rad2Deg, 0);
+        Assert.True(Vector3.Dot(ball.transform.up, travel) > 0);
+        Assert.InRange(Vector3.Distance(new Vector3(10, -5, 7), follower.transform.position), 0, 0.05f);
+    }
 }
