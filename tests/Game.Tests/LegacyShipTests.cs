@@ -10,7 +10,7 @@ public class LegacyShipTests : Host
         return t;
     }
 
-    // A legacy ship beside the player's: its own guns (balls tagged "Legacy" to count them), hull
+    // A legacy ship abeam of the player's (at x 0): its own guns (balls tagged "Legacy" to count them), hull
     // and Sinker wreck, in the fields the prefab would hold.
     static dynamic Legacy(string type, float x)
     {
@@ -34,7 +34,7 @@ public class LegacyShipTests : Host
         ship.ForwardCannonA = At(t, "BowA", -0.8f, 6, 0);
         ship.ForwardCannonB = At(t, "BowB", 0.8f, 6, 0);
         for (int i = 1; i <= 6; i++)
-            typeof(PlayerCruiser).Assembly.GetType(type).GetField("SideCannon" + i).SetValue(ship,
+            ((object)ship).GetType().GetField("SideCannon" + i).SetValue(ship,
                 At(t, "Side" + i, i <= 3 ? -3 : 3, 2 * (i % 3) - 2, i <= 3 ? -90 : 90));
         var hull = Level0.Obj("Hull", t);
         Level0.Box(hull, 4.5f, 3, 10.5f, false);
