@@ -222,12 +222,11 @@ namespace UnityEngine
     {
         float[] m;
         float[] M => m ?? (m = new float[16]);
-        public float this[int i] { get => M[i]; set => M[i] = value; }
-        public float this[int row, int col] { get => M[row + col * 4]; set => M[row + col * 4] = value; }
+        // A write copies the values first, so a copy of the matrix never changes with this one.
+        public float this[int i] { get => M[i]; set { m = (float[])M.Clone(); m[i] = value; } }
+        public float this[int row, int col] { get => this[row + col * 4]; set => this[row + col * 4] = value; }
 
         public static Matrix4x4 identity { get { var r = new Matrix4x4(); r[0] = r[5] = r[10] = r[15] = 1; return r; } }
-
-        internal Matrix4x4 Copy() { var r = new Matrix4x4(); Array.Copy(M, r.M, 16); return r; }
 
         public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
         {
@@ -264,7 +263,7 @@ namespace UnityEngine
         {
             get
             {
-                var a = Copy();
+                var a = this;
                 var r = identity;
                 for (int c = 0; c < 4; c++)
                 {

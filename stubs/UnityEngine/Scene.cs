@@ -155,7 +155,7 @@ namespace UnityEngine
                 {
                     WaitForFixedUpdate _ => fixedStep && co.resumeFrame < frame,
                     _ when fixedStep => false,
-                    WaitForSeconds _ => Time.time >= co.resumeTime - 1e-5f,
+                    WaitForSeconds _ => co.resumeFrame < frame && Time.time >= co.resumeTime - 1e-5f,
                     Coroutine other => other.done,
                     _ => co.resumeFrame < frame,
                 };
