@@ -36,7 +36,8 @@ namespace UnityEngine
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
         public Vector3 localPosition { get => localPos; set => localPos = value; }
-        public Quaternion localRotation { get => localRot; set => localRot = value; }
+        // Unity keeps a transform's rotation normalized, whatever quaternion is assigned.
+        public Quaternion localRotation { get => localRot; set => localRot = value.Normalized(); }
         public Vector3 localScale { get => localScl; set => localScl = value; }
         public Vector3 localEulerAngles { get => localRot.eulerAngles; set => localRot = Quaternion.Euler(value); }
 
@@ -51,7 +52,7 @@ namespace UnityEngine
         public Quaternion rotation
         {
             get => parentTransform == null ? localRot : parentTransform.rotation * localRot;
-            set => localRot = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value;
+            set => localRot = parentTransform == null ? value.Normalized() : Quaternion.Inverse(parentTransform.rotation) * value.Normalized();
         }
 
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
