@@ -45,7 +45,7 @@ public abstract class ShipScenes : Host
         go.transform.eulerAngles = new Vector3(0, yaw, 0);
         var rb = go.AddComponent<Rigidbody>();
         rb.useGravity = false;
-        rb.drag = 0.5f;
+        rb.drag = 1;
         Level0.Box(go, 4, 3, 10, false);
         go.AddComponent<AudioSource>();
         var ship = go.AddComponent<T>();
