@@ -156,6 +156,28 @@ public class BossTests : ShipScenes
         Assert.Equal(3, Count("FireBall(Clone)"));
     }
 
+    [Fact]
+    public void FireBallEndsOnWaterOrADestroyableAndFliesThroughAnythingElse()
+    {
+        Sail();
+        foreach (var (name, x) in new[] { ("Water", -20f), ("Rock", 0f), ("Buoy", 20f) })
+        {
+            var block = Level0.Obj(name, null, x, 50, 20);
+            block.tag = name == "Rock" ? "Destroyable" : "Untagged";
+            block.AddComponent<Rigidbody>().isKinematic = true;
+            Level0.Box(block, 4, 4, 4, true);
+            var ball = Level0.Obj("FireBall(Clone)", null, x, 50, 0).AddComponent<FireBall>();
+            Level0.Sphere(ball.gameObject, 0.5f, true);
+            ball.Splash = Level0.Prefab("Splash");
+            ball.Explosion = Level0.Prefab("Explosion");
+        }
+        Frames(60);
+        Assert.Equal(1, Count("FireBall(Clone)"));
+        Assert.Equal(1, Count("Splash(Clone)"));
+        Assert.Equal(1, Count("Explosion(Clone)"));
+        Assert.True(GameObject.Find("FireBall(Clone)").transform.position.z > 25);
+    }
+
     // A small scene: the joystick, camera pivot and fire buttons, and the giant with its fists.
     static GiantControl Giant(bool animate)
     {
