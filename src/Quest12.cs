@@ -13,7 +13,7 @@ public class Quest12 : MonoBehaviour
         Cam = ((ShipCamera)GameObject.Find("CameraPivot").GetComponent(typeof(ShipCamera)));
         Map = ((MiniMap)GameObject.Find("Map").GetComponent(typeof(MiniMap)));
         Music = ((MusicMan)GameObject.Find("Music").GetComponent(typeof(MusicMan)));
-        Icon = ((QuestIcon)GameObject.Find("QuestIconGreyLand").GetComponent(typeof(QuestIcon)));
+        Icon = ((QuestIcon)GameObject.Find("QuestIconCastle").GetComponent(typeof(QuestIcon)));
         Waterfall = ((Animator)GameObject.Find("WaterfallDoor").GetComponent(typeof(Animator)));
         CamShake = ((Animation)GameObject.Find("Camera").GetComponent(typeof(Animation)));
         PlayerPos = ((Transform)GameObject.FindWithTag("Player").GetComponent(typeof(Transform)));

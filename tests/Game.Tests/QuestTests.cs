@@ -95,4 +95,222 @@ public class QuestTests : StoryHost
         Assert.NotNull(Quest<Quest4>("Quest4"));
         AssertClean();
     }
+
+    [Fact]
+    public void Quest4RepelsTheAztecsAtTikenharu()
+    {
+        Begin("Quest4");
+        var q = Quest<Quest4>("Quest4");
+        Enter(q.QuestTrigger, () => Objective(106, -61));
+        Enter(q.StartTrigger, () => Objective(250, -290));
+        Assert.Equal("Active2", Pref("Quest4"));
+        Enter(q.EventTrigger, () => Objective(470, -318));
+        Play(() => q.LastShip.Health <= 0, () => Fire(q.LastShip));
+        Enter(q.QuestCompTrigger);
+        Play(() => Pref("Quest4") == "Comp1");
+        Assert.True(Shown(Find<QuestIcon>("QuestIconTikenharu")));
+        Assert.True(Find<Gate>("TikenharuGate").Opened);
+        Assert.Contains("string\tQuest5\tActive", SavedFile);
+        Frames(1);
+        Assert.NotNull(Quest<Quest5>("Quest5"));
+        AssertClean();
+    }
+
+    [Fact]
+    public void Quest5BeatsTheKrakenInThreeRounds()
+    {
+        Begin("Quest5");
+        var q = Quest<Quest5>("Quest5");
+        var kraken = q.Kraken;
+        Enter(q.QuestTrigger, () => Objective(547, -144));
+        Play(() => kraken.Defeat, () => { if (kraken.KrakenCol.hit) PlayerLoop.Frame(); else Fire(kraken.KrakenCol); });
+        Assert.Equal("Die", kraken.Phase);
+        Assert.Equal("Die", kraken.Kraken.animation.LastPlayed);
+        Enter(q.QuestCompTrigger, () => Objective(600, -120));
+        Play(() => Pref("Quest5") == "Comp1");
+        Assert.Equal("Active", Pref("Treasure7"));
+        Assert.True(Shown(Find<QuestIcon>("QuestIconKraken")));
+        Assert.Contains("int\tCoins\t500", SavedFile);
+        Assert.Contains("string\tQuest6\tActive", SavedFile);
+        Frames(1);
+        Assert.NotNull(Quest<Quest6>("Quest6"));
+        AssertClean();
+    }
+
+    [Fact]
+    public void Quest6MeetsVayneOnceThenDrivesRamirezOff()
+    {
+        Begin("Quest6");
+        var q = Quest<Quest6>("Quest6");
+        Enter(q.VayneTrigger, () => q.QuestTrigger.collider.enabled);
+        Play(() => q.VayneShip.enabled && Joystick.enabled);
+        Player.transform.position += new Vector3(0, 0, 100);
+        Enter(q.VayneTrigger);
+        Assert.True(Joystick.enabled);
+        Enter(q.QuestTrigger);
+        Enter(q.StartTrigger, () => Objective(-334, 88));
+        Assert.Equal("Active2", Pref("Quest6"));
+        Assert.Equal(500, Find<Shop>("Shop").Coins);
+        Enter(q.RamirezTrigger, () => Objective(-337, 291));
+        Play(() => q.Ramirez.escape, () => Fire(q.Ramirez));
+        Enter(q.QuestCompTrigger);
+        Play(() => Pref("Quest6") == "Comp1");
+        Assert.Equal("Active", Pref("Treasure10"));
+        Assert.True(Shown(Find<QuestIcon>("QuestIconTerasia")));
+        Assert.Contains("int\tCoins\t1000", SavedFile);
+        Frames(1);
+        Assert.NotNull(Quest<Quest7>("Quest7"));
+        AssertClean();
+    }
+
+    [Fact]
+    public void Quest7SlaysTheLeviathanWithThreeHits()
+    {
+        Begin("Quest7");
+        var q = Quest<Quest7>("Quest7");
+        Enter(q.QuestTrigger, () => Objective(-347, 306));
+        Enter(q.BlackTrigger, () => Objective(-50, 310));
+        Assert.Equal("Active2", Pref("Quest7"));
+        Enter(q.LeviathanTrigger, () => q.CreatureSpeech.LastPlayed == "SpeechBubble");
+        Play(() => q.Leviathan.Defeat, () => { if (q.Leviathan.Phase == "Attack") Fire(q.Leviathan.Col); else PlayerLoop.Frame(); });
+        Enter(q.QuestCompTrigger);
+        Assert.NotNull(GameObject.Find("QuestTreasure(Clone)"));
+        Play(() => Pref("Quest7") == "Comp1");
+        Assert.Equal("Active", Pref("Treasure13"));
+        Assert.True(Shown(Find<QuestIcon>("QuestIconKraken")));
+        Assert.Contains("int\tCoins\t500", SavedFile);
+        Frames(1);
+        Assert.NotNull(Quest<Quest8>("Quest8"));
+        AssertClean();
+    }
+
+    [Fact]
+    public void Quest8EscortsTheConvoyAndParleysWithRamirez()
+    {
+        Begin("Quest8");
+        var q = Quest<Quest8>("Quest8");
+        Enter(q.QuestTrigger, () => Objective(37, -261));
+        Enter(q.QuestTrigger2, () => Objective(100, -89));
+        Enter(q.QuestTrigger3, () => Objective(345, 174));
+        Assert.Equal("Active2", Pref("Quest8"));
+        Play(() => Pref("Quest8") == "Comp");
+        Assert.True(q.Ramirez.escape);
+        Assert.True(q.Vayne.enabled);
+        Assert.False(Find<Gate>("GreyGate1").Opened);
+        Assert.Contains("string\tQuest9\tActive", SavedFile);
+        Frames(1);
+        Assert.NotNull(Quest<Quest9>("Quest9"));
+        AssertClean();
+    }
+
+    [Fact]
+    public void Quest9WinsTheFleetBattleAndSurvivesTheBetrayal()
+    {
+        Begin("Quest9");
+        var q = Quest<Quest9>("Quest9");
+        Enter(q.QuestTrigger, () => Objective(106, -83));
+        Enter(q.QuestTrigger2, () => Objective(24, -386));
+        Assert.True(q.VayneRend.enabled && q.RamirezRend.enabled);
+        Enter(q.QuestTrigger3, () => Objective(-57, -426));
+        var fleets = new[] { q.Fleet1, q.Fleet2, q.Fleet3 };
+        Play(() => q.Fleet3 == null, () =>
+        {
+            var fleet = System.Array.Find(fleets, f => f != null);
+            if (fleet.enabled && fleet.Ship1 && fleet.Ship1.GetComponent<BattleShipCruiser>().Health > 0) Fire(fleet.Ship1.transform);
+            else PlayerLoop.Frame();
+        });
+        Play(() => q.SanpedroShip == null);
+        Enter(q.EscapeTrigger, () => Objective(-312, -508));
+        Assert.Equal(50, q.Vayne.Health);
+        Enter(q.QuestTrigger4);
+        Play(() => Pref("Quest9") == "Comp1");
+        Assert.True(q.Vayne == null);
+        Assert.True(Shown(Find<QuestIcon>("QuestIconBattle")));
+        Assert.Contains("string\tQuest10\tActive", SavedFile);
+        Frames(1);
+        Assert.NotNull(Quest<Quest10>("Quest10"));
+        AssertClean();
+    }
+
+    [Fact]
+    public void Quest10RaisesTheGiantWhoCrushesRamirez()
+    {
+        Begin("Quest10");
+        var q = Quest<Quest10>("Quest10");
+        Enter(q.QuestTrigger, () => Objective(-525, -342));
+        Enter(q.QuestTrigger2, () => Objective(-481, -150));
+        Play(() => Objective(82, -111));
+        Assert.True(q.PlayerShip.Animate);
+        Assert.True(q.Scout.enabled);
+        Play(() => q.LastShip.Health <= 0, () =>
+        {
+            if (q.Giant.Hitting) { PlayerLoop.Frame(); return; }
+            q.GiantTransform.position = q.LastShip.transform.position;
+            Tap(GameObject.Find("FireRight").guiTexture);
+        });
+        Play(() => q.QuestCompTrigger.collider.enabled);
+        Assert.True(q.Ramirez == null);
+        Assert.NotNull(GameObject.Find("RamirezExplode(Clone)"));
+        Assert.False(q.PlayerShip.Animate);
+        Enter(q.QuestCompTrigger);
+        Play(() => Pref("Quest10") == "Comp1");
+        Assert.True(Shown(Find<QuestIcon>("QuestIconGiant")));
+        Assert.Contains("string\tQuest11\tActive", SavedFile);
+        Frames(1);
+        Assert.NotNull(Quest<Quest11>("Quest11"));
+        AssertClean();
+    }
+
+    [Fact]
+    public void Quest11SilencesTheGateTurretsOfTheGreyLand()
+    {
+        Begin("Quest11");
+        var q = Quest<Quest11>("Quest11");
+        Enter(q.QuestTrigger, () => Objective(106, -61));
+        Enter(q.StartTrigger, () => Objective(354, 184));
+        Assert.Equal("Active2", Pref("Quest11"));
+        Play(() => q.GateTurret1 == null && q.GateTurret2 == null, () =>
+        {
+            var turret = q.GateTurret1 ? q.GateTurret1 : q.GateTurret2;
+            if (turret.GetComponent<EnemyShipDestroyer>().Health > 0) Fire(turret.transform);
+            else PlayerLoop.Frame();
+        });
+        Enter(q.QuestCompTrigger);
+        Play(() => Pref("Quest11") == "Comp1");
+        Assert.True(Find<Gate>("GreyGate1").Opened);
+        Assert.True(Shown(Find<QuestIcon>("QuestIconGreyLand")));
+        Assert.Contains("string\tQuest12\tActive", SavedFile);
+        Frames(1);
+        Assert.NotNull(Quest<Quest12>("Quest12"));
+        AssertClean();
+    }
+
+    [Fact]
+    public void Quest12BeatsVayneInTheWaterfallCaveAndStartsTheEnding()
+    {
+        Begin("Quest12");
+        var q = Quest<Quest12>("Quest12");
+        var door = Find<Animator>("WaterfallDoor");
+        Enter(q.QuestTrigger, () => Objective(355, 434));
+        Enter(q.StartTrigger, () => Objective(424, 515));
+        Assert.Equal(new[] { "Open", "Close" }, door.Triggers);
+        Assert.True(q.Blocker.enabled);
+        Play(() => q.Vayne.Hostile);
+        Play(() => q.Vayne.Health <= 5, () => Fire(q.Vayne));
+        Play(() => q.QuestCompTrigger.enabled);
+        Assert.Equal(new[] { "Play" }, q.Rockfall.Triggers);
+        Assert.Equal(4, q.FallingRocks.emissionRate);
+        Assert.False(q.Blocker.enabled);
+        Enter(q.Rockfall2Trigger);
+        Enter(q.Rockfall3Trigger);
+        Enter(q.QuestCompTrigger);
+        Play(() => Pref("Quest12") == "Comp1");
+        Assert.Equal(new[] { "Play" }, q.Rockfall3.Triggers);
+        Assert.Equal(0, q.FallingRocks.emissionRate);
+        Assert.True(Shown(Find<QuestIcon>("QuestIconCastle")));
+        Assert.False(Shown(Find<QuestIcon>("QuestIconGreyLand")));
+        Assert.Contains("string\tQuestEnd\tActive", SavedFile);
+        Assert.NotNull(Quest<EndSequence>("QuestEnd"));
+        AssertClean();
+    }
 }

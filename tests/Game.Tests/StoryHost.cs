@@ -163,7 +163,15 @@ public abstract class StoryHost : Host
         q8.Vayne.Ramirez = q8.Ramirez;
         q8.RamirezTrans = q8.Ramirez.transform;
         var q9 = Q<Quest9>(9);
-        q9.Ramirez.Health = q9.Vayne.Health = q9.SanpedroShip.Health = 100;
+        foreach (var ally in new[] { q9.Ramirez, q9.Vayne, q9.SanpedroShip })
+        {
+            // Heavy ships whose legs run straight ahead; Ramirez and Vayne meet at one point.
+            ally.Health = 100;
+            ally.rigidbody.drag = 5;
+            ally.Waypoint0.position = ally.transform.position + new Vector3(0, 0, 10);
+            ally.Waypoint1.position = ally.Waypoint2.position = ally.transform.position + new Vector3(0, 0, 20);
+        }
+        q9.SanpedroShip.Waypoint2.position += new Vector3(0, 0, 10);
         q9.RamirezTrans = q9.Ramirez.transform;
         q9.VayneTrans = q9.Vayne.transform;
         q9.SanpedroShipTrans = q9.SanpedroShip.transform;
@@ -197,12 +205,14 @@ public abstract class StoryHost : Host
         q12.Vayne.ShootPos = q12.ShootPos;
         q12.ShootPos.position = q12.Vayne.transform.position + new Vector3(0, 0, 10);
         q12.Vayne.Health = 11;
+        q12.Vayne.rigidbody.drag = 3;
     }
 
-    // Ramirez patrols, and flees, to his waypoints 30 ahead, where the escape area is.
+    // Ramirez patrols, and flees, round his waypoints 30 ahead, where the escape point is.
     static void Escape(RamirezDestroyer ramirez, EnemyAreaTrigger area)
     {
         ramirez.Health = 16;
+        ((BoxCollider)area.collider).size = new Vector3(1, 6, 1);
         area.transform.position = ramirez.transform.position + new Vector3(0, 0, 30);
         foreach (var w in new[] { ramirez.Waypoint1, ramirez.Waypoint2, ramirez.Waypoint3, ramirez.Waypoint4 })
             w.position = area.transform.position;
@@ -219,6 +229,7 @@ public abstract class StoryHost : Host
     // ---- the player ----
 
     protected static FloatingJoystick Joystick => Find<FloatingJoystick>("Joystick");
+    protected static Transform Camera => Find<ShipCamera>("CameraPivot").target;
     protected static MiniMap Map => Find<MiniMap>("Map");
     protected static bool Objective(float x, float z) => Map.Objective == new Vector3(x, 11, z);
     protected static T Quest<T>(string name) where T : Component => GameObject.Find(name + "(Clone)")?.GetComponent<T>();
@@ -260,10 +271,11 @@ public abstract class StoryHost : Host
         }
     }
 
-    // Sails into the trigger once it is armed and the player has the helm (and the cue holds).
+    // Sails into the trigger once it is armed and the player has the helm and the camera (and the
+    // cue holds).
     protected static void Enter(Component trigger, Func<bool> cue = null)
     {
-        Play(() => trigger.GetComponent<Collider>().enabled && Joystick.enabled && (cue == null || cue()));
+        Play(() => trigger.GetComponent<Collider>().enabled && Joystick.enabled && Camera == Player.transform && (cue == null || cue()));
         Player.transform.position = trigger.transform.position;
         PlayerLoop.Frame();
     }
