@@ -5,6 +5,7 @@ public class QuestTests : StoryHost
 {
     static string Pref(string key) => PlayerPrefs.GetString(key);
     static bool Shown(QuestIcon icon) => icon.Bstar.localScale == new Vector3(0.3f, 0.3f, 0.3f);
+    static bool Near(Vector3 a, Vector3 b) => Vector3.Distance(a, b) < 0.5f;
     static void AssertClean() => Assert.DoesNotContain(Debug.messages, m => m.StartsWith("Error"));
 
     [Fact]
@@ -312,5 +313,72 @@ public class QuestTests : StoryHost
         Assert.Contains("string\tQuestEnd\tActive", SavedFile);
         Assert.NotNull(Quest<EndSequence>("QuestEnd"));
         AssertClean();
+    }
+
+    [Fact]
+    public void EndingPlaysFor92SecondsThenBringsThePlayerHome()
+    {
+        PlayerPrefs.SetString("QuestEnd", "Active");
+        Begin("Quest12", "Comp1");
+        var end = Quest<EndSequence>("QuestEnd");
+        Play(() => end.AnimCam.enabled);
+        float start = Time.time;
+        foreach (var name in new[] { "SavePoint2", "SavePoint10", "LighthouseZone2", "LighthouseZone10", "CastlePart1", "CastlePart2" })
+            Assert.False(Find<Renderer>(name).enabled);
+        Assert.False(Find<Camera>("Camera").enabled);
+        Assert.Equal(new[] { "Play" }, end.anim.Triggers);
+        Assert.Equal("GuiFadeOut", Find<Animation>("GUI").LastPlayed);
+        Play(() => Quest<CompleteQuest>("CompleteQuest") != null);
+        Assert.InRange(Time.time - start, 91.9f, 92.1f);
+        Assert.True(Find<Camera>("Camera").enabled);
+        Play(() => Pref("QuestEnd") == "Comp");
+        Assert.True(Near(new Vector3(98, 2.1f, -96), Player.transform.position));
+        Assert.Equal(2, PlayerPrefs.GetInt("Location"));
+        Assert.True(Objective(0, 0));
+        Assert.False(Find<Renderer>("ObjectiveMarker").enabled);
+        Assert.True(Joystick.enabled);
+        var music = Find<MusicMan>("Music");
+        Assert.Same(music.Intro, music.Background);
+        Assert.True(music.Intro.isPlaying);
+        AssertClean();
+        Application.LoadLevel(0);
+        Frames(2);
+        Assert.Null(GameObject.Find("QuestEnd(Clone)"));
+    }
+
+    [Fact]
+    public void AStageTwoSaveResumesAtStageTwo()
+    {
+        var stage2 = new (string quest, float x, float z)[] { ("Quest3", -187, -208), ("Quest4", 250, -290), ("Quest6", -334, 88),
+            ("Quest7", -50, 310), ("Quest8", 345, 174), ("Quest11", 354, 184) };
+        foreach (var (quest, x, z) in stage2)
+        {
+            PlayerPrefs.DeleteAll();
+            Begin(quest, "Active2");
+            Play(() => Objective(x, z), limit: 5);
+            Assert.Equal("Active2", Pref(quest));
+        }
+    }
+
+    [Fact]
+    public void Quest10MovesAPlayerStillNearTheBattleAway()
+    {
+        Begin("Quest10");
+        Assert.True(Near(Save.Savepoint1.location, Player.transform.position));
+        PlayerPrefs.DeleteAll();
+        Begin("Quest10", edit: () => Prefabs[10].GetComponent<Quest10>().EnemyZone.position = Save.Savepoint1.location + new Vector3(79, 0, 0));
+        Assert.True(Near(new Vector3(-312, 2.1f, -508), Player.transform.position));
+    }
+
+    [Fact]
+    public void AKrakenRoundWithoutAHitIsFoughtAgain()
+    {
+        Begin("Quest5");
+        var q = Quest<Quest5>("Quest5");
+        var kraken = q.Kraken;
+        Enter(q.QuestTrigger);
+        Play(() => kraken.Kraken.animation.LastPlayed == "Dive");
+        Assert.Equal("Attack1", kraken.Phase);
+        Play(() => kraken.Phase == "Attack2", () => { if (kraken.KrakenCol.hit) PlayerLoop.Frame(); else Fire(kraken.KrakenCol); });
     }
 }

@@ -234,13 +234,15 @@ public abstract class StoryHost : Host
     protected static bool Objective(float x, float z) => Map.Objective == new Vector3(x, 11, z);
     protected static T Quest<T>(string name) where T : Component => GameObject.Find(name + "(Clone)")?.GetComponent<T>();
 
-    // A saved game past the tutorial, on the strongest ship, with the quest in the given state.
-    protected static void Begin(string quest, string state = "Active")
+    // A saved game past the tutorial, on the strongest ship, with the quest in the given state;
+    // edit changes the editor data before the scene starts.
+    protected static void Begin(string quest, string state = "Active", Action edit = null)
     {
         PlayerPrefs.SetString("Quest0", "Comp");
         PlayerPrefs.SetInt("CurrentShip", 5);
         PlayerPrefs.SetString(quest, state);
         Application.LoadLevel(0);
+        edit?.Invoke();
         Frames(2);
     }
 
