@@ -67,6 +67,7 @@ public class QuestTests : StoryHost
         Assert.Equal(200, PlayerPrefs.GetInt("Coins"));
         Assert.Contains("int\tCoins\t200", SavedFile);
         Assert.True(Find<Collider>("ShopTrigger").enabled);
+        Assert.Equal("QuestTrigger", Find<Animation>("ShopTrigger").LastPlayed);
         Assert.True(Find<GUITexture>("ShopIcon").enabled);
         Assert.Equal("Active", Pref("Quest3"));
         Frames(1);

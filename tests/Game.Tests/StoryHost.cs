@@ -37,6 +37,7 @@ public abstract class StoryHost : Host
         typeof(ParticleSystem), typeof(GUITexture), typeof(Camera), typeof(HullCollision), typeof(KrakenCollision), typeof(Kraken),
         typeof(Tenticle), typeof(KrakenBoss), typeof(GiantControl), typeof(FleetGroup), typeof(BattleFleet),
         typeof(Transform), typeof(Renderer), typeof(Collider) };
+    // Objects the scripts instantiate (kept as inactive templates), and fields the scripts fill themselves.
     static readonly string[] Templates = { "Drop", "QuestTreasure", "RamirezExplode", "FireBall", "Explosion" };
     static readonly string[] Found = { "Player", "PlayerPos", "Target" };
 
@@ -44,7 +45,7 @@ public abstract class StoryHost : Host
         go.GetComponent(t) ?? (Component)typeof(GameObject).GetMethod("AddComponent").MakeGenericMethod(t).Invoke(go, null);
     static void Set(object c, string field, object value) => c.GetType().GetField(field)?.SetValue(c, value);
 
-    protected static Component Make(Type t, string name, Transform owner, Transform root)
+    static Component Make(Type t, string name, Transform owner, Transform root)
     {
         if (t == typeof(QuestMessage)) return Level0.MessageBox<QuestMessage>(name, owner);
         if (t == typeof(Message)) return Level0.MessageBox<Message>(name, owner);
@@ -229,7 +230,7 @@ public abstract class StoryHost : Host
     // ---- the player ----
 
     protected static FloatingJoystick Joystick => Find<FloatingJoystick>("Joystick");
-    protected static Transform Camera => Find<ShipCamera>("CameraPivot").target;
+    protected static Transform CameraTarget => Find<ShipCamera>("CameraPivot").target;
     protected static MiniMap Map => Find<MiniMap>("Map");
     protected static bool Objective(float x, float z) => Map.Objective == new Vector3(x, 11, z);
     protected static T Quest<T>(string name) where T : Component => GameObject.Find(name + "(Clone)")?.GetComponent<T>();
@@ -249,8 +250,8 @@ public abstract class StoryHost : Host
     static IEnumerable<Transform> Tree(Transform t) => new[] { t }.Concat(t.Cast<Transform>().SelectMany(Tree));
 
     // Runs frames until the condition holds, reading each message the game opens and tapping its
-    // OK button once its open clip has shown it (and hiding it with the close clip); each is what
-    // the player does besides, every frame.
+    // OK button once its open clip has shown it (and hiding it with the close clip); each, if given,
+    // is the player's move in a frame, and runs that frame.
     protected static void Play(Func<bool> until, Action each = null, int limit = 10000)
     {
         var names = Prefabs.Select(p => p.name + "(Clone)").Append("CompleteQuest(Clone)").Append("ShopMsg").ToArray();
@@ -277,7 +278,7 @@ public abstract class StoryHost : Host
     // cue holds).
     protected static void Enter(Component trigger, Func<bool> cue = null)
     {
-        Play(() => trigger.GetComponent<Collider>().enabled && Joystick.enabled && Camera == Player.transform && (cue == null || cue()));
+        Play(() => trigger.GetComponent<Collider>().enabled && Joystick.enabled && CameraTarget == Player.transform && (cue == null || cue()));
         Player.transform.position = trigger.transform.position;
         PlayerLoop.Frame();
     }
