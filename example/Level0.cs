@@ -101,7 +101,7 @@ public static class Level0
         s.splash = s.fountain;
         script.Splash = splash;
         var explosion = Effect<Explosion>("Explosion");
-        explosion.AddComponent<ParticleEmitter>();
+        explosion.GetComponent<Explosion>().ajh = explosion.AddComponent<ParticleEmitter>();
         script.Explosion = explosion;
         return rb;
     }
@@ -113,7 +113,8 @@ public static class Level0
         return t;
     }
 
-    // Player ship n (1 to 5): tagged Player, MaxHealth 50·n, with its cannons and hull.
+    // Player ship n (1 to 5): tagged Player, MaxHealth 50·n, with its cannons; its one collider is
+    // the hull, which takes hits (PlayerHull) and meets pickups, triggers and rays.
     public static GameObject PlayerShip(int n, Rigidbody ball)
     {
         var ship = Prefab("Ship" + n);
@@ -125,10 +126,10 @@ public static class Level0
         ship.AddComponent<AudioSource>();
         var control = ship.AddComponent<ShipControl>();
         control.MaxHealth = control.Health = 50 * n;
-        control.MaxAmmo = 100 * n;
+        control.MaxAmmo = 150 * n;
         var cannons = ship.AddComponent<Cannons>();
         cannons.CannonBall = ball;
-        cannons.Ammo = cannons.MaxAmmo = 100 * n;
+        cannons.Ammo = cannons.MaxAmmo = 150 * n;
         cannons.Upgrade = 6 + 2 * n;
         control.Cannons = cannons;
         var t = ship.transform;
@@ -146,19 +147,17 @@ public static class Level0
         cannons.RightCannon6 = Gun(t, "RightCannon6", 3, 4, 90);
         cannons.FrontCannonA = Gun(t, "FrontCannonA", -0.8f, 6, 0);
         cannons.FrontCannonB = Gun(t, "FrontCannonB", 0.8f, 6, 0);
-        var hull = Obj("Hull", t);
-        Box(hull, 4.5f, 3, 10.5f, true);
-        hull.AddComponent<PlayerHull>().Hull = control;
+        ship.AddComponent<PlayerHull>().Hull = control;
         return ship;
     }
 
-    // The sea: a thin "Water" box whose top is at y = 2.
+    // The sea: its surface "Water" (tagged, and named, Water) is a thin box whose top is at y = 2.
     public static GameObject Water(string name)
     {
         var water = Prefab(name);
-        water.tag = "Water";
-        var c = Box(water, 2000, 0.2f, 2000, true);
-        c.center = new Vector3(0, -0.1f, 0);
+        var surface = Obj("Water", water.transform);
+        surface.tag = "Water";
+        Box(surface, 2000, 0.2f, 2000, true).center = new Vector3(0, -0.1f, 0);
         return water;
     }
 

@@ -25,7 +25,6 @@ public class EffectTests : Host
         Frames(3);
         var ball = Player.GetComponent<Cannons>().CannonBall.GetComponent<CannonBall>();
         var boom = ball.Explosion.GetComponent<Explosion>();
-        boom.ajh = boom.GetComponent<ParticleEmitter>();
         var rock = Level0.Obj("Rock", null, 12, 2, 0);
         rock.tag = "Destroyable";
         Level0.Box(rock, 4, 10, 12, false);

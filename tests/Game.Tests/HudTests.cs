@@ -10,7 +10,7 @@ public class HudTests : Host
         PlayerPrefs.SetInt("Location", 2);
         PlayerPrefs.SetInt("CurrentShip", ship);
         PlayerPrefs.SetInt("Health", health);
-        PlayerPrefs.SetInt("Ammo", 100);
+        PlayerPrefs.SetInt("Ammo", 150);
         PlayerPrefs.SetInt("Coins", 0);
         Application.LoadLevel(0);
     }
@@ -63,8 +63,8 @@ public class HudTests : Host
 
         var ammo = Find<AmmoCount2>("AmmoCount");
         Tap(GameObject.Find("FireLeft").guiTexture);
-        Assert.Equal("97/100", ammo.guiText.text);
-        Assert.Same(ammo.Images[38], ammo.Circle.texture);
+        Assert.Equal("147/150", ammo.guiText.text);
+        Assert.Same(ammo.Images[39], ammo.Circle.texture);
 
         var coins = Find<CoinCount>("CoinCount");
         AtShip(Pickup("Chest"));
@@ -127,7 +127,7 @@ public class HudTests : Host
         var coins = Find<CoinCount>("CoinCount");
         Assert.Equal(coins.NegColor, coins.guiText.material.color);
         Assert.Equal("290g", coins.guiText.text);
-        Assert.Equal("100", oldAmmo.guiText.text);
+        Assert.Equal("150", oldAmmo.guiText.text);
         Assert.Equal(30 * 0.003f * 1280, old.guiTexture.pixelInset.width, 3);
         Until(() => coins.guiText.text == "0g", 40);
     }

@@ -46,7 +46,7 @@ public class LoadTests : SavedGame
         Assert.Equal("Ship1(Clone)", Player.name);   // no ship 6: the Inspector's Spawn
         Assert.True(Vector3.Distance(SpawnPoint(1), Player.transform.position) < 0.01f);
         Assert.Equal(50, Player.GetComponent<ShipControl>().Health);
-        Assert.Equal(100, Player.GetComponent<Cannons>().Ammo);
+        Assert.Equal(150, Player.GetComponent<Cannons>().Ammo);
         Assert.Equal(0, Find<Shop>("Shop").Coins);
 
         PlayerPrefs.DeleteAll();   // a first run: the tutorial quest, no background music yet

@@ -53,7 +53,4 @@ public abstract class SavedGame : Host
         pickup.Ring = Level0.Rend(Level0.Obj("Ring", item.transform)).gameObject;
         return pickup;
     }
-
-    protected static Collider HullOf(GameObject ship) =>
-        ship.transform.Cast<Transform>().First(t => t.name == "Hull").GetComponent<Collider>();
 }

@@ -18,10 +18,6 @@ public abstract class SeaHost : Host
         {
             if (level != "0") return;
             Level0.Build();
-            var save = Find<SaveLoad>("PlayerSave");
-            foreach (var ship in new[] { save.Ship1, save.Ship2, save.Ship3, save.Ship4, save.Ship5 })
-                foreach (Transform part in ship.transform)
-                    if (part.name == "Hull") part.GetComponent<BoxCollider>().size = new Vector3(3.5f, 3, 9.5f);
             extra?.Invoke();
         };
         PlayerPrefs.SetString("Quest0", "Comp");

@@ -15,10 +15,6 @@ public abstract class ShipScenes : Host
         PlayerPrefs.SetInt("CurrentShip", ship);
         Application.LoadLevel(0);
         Frames(3);
-        // Level0's hull trigger encloses the Player-tagged body, so an enemy's ray would stop on
-        // the untagged hull and never fire: keep it inside the body, as rays need.
-        foreach (Transform c in Player.transform)
-            if (c.name == "Hull") c.GetComponent<BoxCollider>().size = new Vector3(3.8f, 2.8f, 9.8f);
         return Player.GetComponent<ShipControl>();
     }
 

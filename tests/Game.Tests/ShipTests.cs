@@ -79,7 +79,7 @@ public class ShipTests : SavedGame
         for (int i = 0; i < 16; i++) dial.Images[i] = Level0.Tex("Reload" + i);
 
         Tap(Gui("FireLeft"));
-        Assert.Equal(97, cannons.Ammo);
+        Assert.Equal(147, cannons.Ammo);
         Assert.Equal(3, Count("CannonBall1(Clone)"));
         Assert.Same(dial.Images[0], dial.guiTexture.texture);
         var ball = GameObject.Find("CannonBall1(Clone)").transform;
@@ -88,17 +88,17 @@ public class ShipTests : SavedGame
         Assert.Same(dial.Images[1], dial.guiTexture.texture);
 
         Tap(Gui("FireLeft"));   // still reloading
-        Assert.Equal(97, cannons.Ammo);
+        Assert.Equal(147, cannons.Ammo);
         Tap(Gui("FireRight"));  // the other side is ready
         Tap(Gui("FireForward"));
-        Assert.Equal(92, cannons.Ammo);
+        Assert.Equal(142, cannons.Ammo);
         Assert.Equal(8, Count("CannonBall1(Clone)"));
 
         Frames(50);
         Assert.Equal(0, Count("CannonBall1(Clone)"));   // all fell into the sea
         Assert.True(Count("Splash(Clone)") > 0);
         Tap(Gui("FireLeft"));
-        Assert.Equal(89, cannons.Ammo);
+        Assert.Equal(139, cannons.Ammo);
         Until(() => !dial.Reloading);
         Assert.Same(dial.Images[15], dial.guiTexture.texture);
     }
@@ -112,11 +112,11 @@ public class ShipTests : SavedGame
             var cannons = Player.GetComponent<Cannons>();
             Tap(Gui("FireRight"));
             Assert.Equal(n + 2, Count("CannonBall1(Clone)"));
-            Assert.Equal(100 * n - (n + 2), cannons.Ammo);
+            Assert.Equal(150 * n - (n + 2), cannons.Ammo);
             Frames(60);
             Tap(Gui("FireForward"));
             Assert.Equal(2, Count("CannonBall1(Clone)"));
-            Assert.Equal(100 * n - (n + 4), cannons.Ammo);
+            Assert.Equal(150 * n - (n + 4), cannons.Ammo);
         }
 
         LoadSaved(location: 2, ammo: 0);
@@ -205,14 +205,10 @@ public class ShipTests : SavedGame
         Assert.Equal(2, PlayerPrefs.GetInt("FirstDeath"));
     }
 
-    // The drop reaches the ship's own collider only: Level0's Hull trigger encloses it, and a
-    // second contact would be reported to ShipControl through the ship's rigidbody.
-    static void ShipColliderOnly(SaveLoad save) => HullOf(save.Ship1).enabled = false;
-
     [Fact]
     public void PickupsGiveHealthAmmoAndGoldAndTheirDropGoesFourSecondsLater()
     {
-        LoadSaved(location: 2, health: 20, ammo: 30, coins: 5, scene: ShipColliderOnly);
+        LoadSaved(location: 2, health: 20, ammo: 30, coins: 5);
         var ship = Player.GetComponent<ShipControl>();
         var ticker = Find<GUIText>("Ticker");
         var health = Drop("Health", Player.transform.position + new Vector3(30, 0, 0));
@@ -245,14 +241,14 @@ public class ShipTests : SavedGame
     [Fact]
     public void PickupsStopAtTheMaximumsAndIgnoreOtherNamesAndOtherShips()
     {
-        LoadSaved(location: 2, health: 45, ammo: 95, scene: ShipColliderOnly);
+        LoadSaved(location: 2, health: 45, ammo: 145);
         var ship = Player.GetComponent<ShipControl>();
         Drop("Health", Player.transform.position);
         Drop("Ammo", Player.transform.position);
         Drop("Health(Clone)", Player.transform.position);
         Frames(2);
         Assert.Equal(50, ship.Health);
-        Assert.Equal(100, ship.Cannons.Ammo);
+        Assert.Equal(150, ship.Cannons.Ammo);
 
         var enemy = Level0.Obj("EnemyShip", null, 500, 2.1f, 500);
         enemy.AddComponent<Rigidbody>().useGravity = false;

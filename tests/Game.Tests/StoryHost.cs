@@ -119,10 +119,7 @@ public abstract class StoryHost : Host
     static void Wire()
     {
         slot = 0;
-        // The ships' cannonball: its explosion's emitter is set, as the editor would.
         ball = Save.Ship1.GetComponent<Cannons>().CannonBall;
-        var blast = ball.GetComponent<CannonBall>().Explosion;
-        blast.GetComponent<Explosion>().ajh = blast.particleEmitter;
         var quests = Prefabs;
         var complete = Level0.Prefab("CompleteQuest");
         for (int i = 1; i < quests.Length; i++)
