@@ -29,13 +29,9 @@ namespace UnityEngine
             Scene.ScheduleDestroy(obj, Time.time + t);
         }
 
-        public static Object Instantiate(Object original) => Instantiate(original, Vector3.zero, Quaternion.identity, false);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
-            Instantiate(original, position, rotation, true);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
-            (T)Instantiate(original, position, rotation, true);
-
-        static Object Instantiate(Object original, Vector3 position, Quaternion rotation, bool place)
+            (T)Instantiate((Object)original, position, rotation);
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
             if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
@@ -43,7 +39,6 @@ namespace UnityEngine
             var map = Cloner.Clone(source);
             var root = (GameObject)map[source];
             root.name = source.name + "(Clone)";
-            if (!place) { position = source.transform.position; rotation = source.transform.rotation; }
             root.transform.position = position;
             root.transform.rotation = rotation;
             return (Object)map[original];
@@ -55,7 +50,6 @@ namespace UnityEngine
         [NonSerialized] internal List<Component> components = new List<Component>();
         internal bool activeSelf = true;
         public string tag = "Untagged";
-        public int layer;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name)
@@ -103,7 +97,6 @@ namespace UnityEngine
         public GUITexture guiTexture => GetComponent<GUITexture>();
         public GUIText guiText => GetComponent<GUIText>();
         public Camera camera => GetComponent<Camera>();
-        public ParticleEmitter particleEmitter => GetComponent<ParticleEmitter>();
 
         public void SendMessage(string methodName) => SendMessage(methodName, null, false);
         public void SendMessage(string methodName, object value) => SendMessage(methodName, value, true);
@@ -152,7 +145,6 @@ namespace UnityEngine
         public GUITexture guiTexture => gameObject.guiTexture;
         public GUIText guiText => gameObject.guiText;
         public Camera camera => gameObject.camera;
-        public ParticleEmitter particleEmitter => gameObject.particleEmitter;
     }
 
     public class Behaviour : Component

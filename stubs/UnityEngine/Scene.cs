@@ -264,7 +264,7 @@ namespace UnityEngine
 
         static void Build(GameObject source, Dictionary<object, object> map, List<(Component, Component)> pairs)
         {
-            var copy = new GameObject(source.name, true) { tag = source.tag, layer = source.layer, activeSelf = source.activeSelf };
+            var copy = new GameObject(source.name, true) { tag = source.tag, activeSelf = source.activeSelf };
             map[source] = copy;
             foreach (var c in source.components)
             {
