@@ -53,7 +53,7 @@ public class HudTests : Host
         Frames(1);
         Assert.Equal(healed + "/50", bar.Count.text);
 
-        AtShip((GameObject)Object.Instantiate(Level0.CannonBallPrefab(5).gameObject));
+        AtShip(Object.Instantiate(Level0.CannonBallPrefab(5).gameObject, Vector3.zero, Quaternion.identity));
         Frames(1);
         Assert.Equal(healed - 7, ship.Health);
         Assert.Equal(healed - 1 + "/50", bar.Count.text);
