@@ -20,9 +20,7 @@ public class EffectTests : Host
     [Fact]
     public void BroadsideSplashesAndExplosionsStopEmittingAndClearThemselves()
     {
-        PlayerPrefs.SetString("Quest0", "Comp");
-        Application.LoadLevel(0);
-        Frames(3);
+        LoadPastTutorial();
         var ball = Player.GetComponent<Cannons>().CannonBall.GetComponent<CannonBall>();
         var boom = ball.Explosion.GetComponent<Explosion>();
         var rock = Level0.Obj("Rock", null, 12, 2, 0);

@@ -28,6 +28,14 @@ public abstract class Host : IDisposable
         for (int i = 0; i < n; i++) PlayerLoop.Frame();
     }
 
+    // Level 0 from a saved game past the tutorial (Quest0 "Comp"), three frames in.
+    protected static void LoadPastTutorial()
+    {
+        PlayerPrefs.SetString("Quest0", "Comp");
+        Application.LoadLevel(0);
+        Frames(3);
+    }
+
     // Runs frames until the condition holds; fails after the limit.
     protected static void Until(Func<bool> condition, int limit = 5000)
     {

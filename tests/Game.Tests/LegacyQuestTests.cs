@@ -16,9 +16,7 @@ public class LegacyQuestTests : ReplayHost
             script = go.AddComponent<T>();
             wire?.Invoke(go, script);
         };
-        PlayerPrefs.SetString("Quest0", "Comp");
-        Application.LoadLevel(0);
-        Frames(3);
+        LoadPastTutorial();
         return script;
     }
 

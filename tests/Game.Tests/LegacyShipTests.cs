@@ -50,9 +50,7 @@ public class LegacyShipTests : Host
 
     static void NewGame()
     {
-        PlayerPrefs.SetString("Quest0", "Comp");
-        Application.LoadLevel(0);
-        Frames(3);
+        LoadPastTutorial();
     }
 
     static int Balls => GameObject.FindGameObjectsWithTag("Legacy").Length;

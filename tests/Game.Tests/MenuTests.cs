@@ -5,9 +5,7 @@ public class MenuTests : Host
 {
     static Menu LoadSavedGame()
     {
-        PlayerPrefs.SetString("Quest0", "Comp");
-        Application.LoadLevel(0);
-        Frames(3);
+        LoadPastTutorial();
         return Find<Menu>("Menu");
     }
 

@@ -53,9 +53,7 @@ public class MessageTests : Host
     [Fact]
     public void TickerFadesTheSaveNoticeInHoldsItAndFadesItOut()
     {
-        PlayerPrefs.SetString("Quest0", "Comp");
-        Application.LoadLevel(0);
-        Frames(3);
+        LoadPastTutorial();
         var ticker = GameObject.Find("Ticker");
         Assert.Equal(0f, ticker.guiText.material.color.a);
 

@@ -5,9 +5,7 @@ public class MusicTests : Host
 {
     static MusicMan LoadSavedGame()
     {
-        PlayerPrefs.SetString("Quest0", "Comp");
-        Application.LoadLevel(0);
-        Frames(3);
+        LoadPastTutorial();
         return Find<MusicMan>("Music");
     }
 

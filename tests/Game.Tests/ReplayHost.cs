@@ -12,10 +12,8 @@ public abstract class ReplayHost : Host
     // A saved game past the tutorial, with the given state for one quest.
     protected static void LoadGame(string quest, string state)
     {
-        PlayerPrefs.SetString("Quest0", "Comp");
         PlayerPrefs.SetString(quest, state);
-        Application.LoadLevel(0);
-        Frames(3);
+        LoadPastTutorial();
     }
 
     protected static MiniMap Map => Find<MiniMap>("Map");

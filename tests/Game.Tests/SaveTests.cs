@@ -6,9 +6,7 @@ public class SaveTests : Host
     [Fact]
     public void EnteringALighthouseSavesLocationAndTheShipsStats()
     {
-        PlayerPrefs.SetString("Quest0", "Comp");
-        Application.LoadLevel(0);
-        Frames(3);
+        LoadPastTutorial();
         var ship = Player.GetComponent<ShipControl>();
         ship.Health = 42;
         ship.Cannons.Ammo = 77;

@@ -20,9 +20,7 @@ public abstract class SeaHost : Host
             Level0.Build();
             extra?.Invoke();
         };
-        PlayerPrefs.SetString("Quest0", "Comp");
-        Application.LoadLevel(0);
-        Frames(3);
+        LoadPastTutorial();
     }
 
     protected static void Set(object script, string field, object value) =>

@@ -11,10 +11,8 @@ public abstract class ShipScenes : Host
     // Level 0 with the tutorial done: the player's ship (CurrentShip n) at SavePoint1, facing +z.
     protected static ShipControl Sail(int ship = 1)
     {
-        PlayerPrefs.SetString("Quest0", "Comp");
         PlayerPrefs.SetInt("CurrentShip", ship);
-        Application.LoadLevel(0);
-        Frames(3);
+        LoadPastTutorial();
         return Player.GetComponent<ShipControl>();
     }
 

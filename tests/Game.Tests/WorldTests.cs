@@ -95,9 +95,7 @@ public class WorldTests : Host
 
     static void NewGame()
     {
-        PlayerPrefs.SetString("Quest0", "Comp");
-        Application.LoadLevel(0);
-        Frames(3);
+        LoadPastTutorial();
     }
 
     // The closing cutscene restored from the save; its Animator sits on the same object, so the
