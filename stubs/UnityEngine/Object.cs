@@ -98,14 +98,14 @@ namespace UnityEngine
         public GUIText guiText => GetComponent<GUIText>();
         public Camera camera => GetComponent<Camera>();
 
-        public void SendMessage(string methodName) => SendMessage(methodName, null, false);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, true);
-        void SendMessage(string methodName, object value, bool hasValue)
+        public void SendMessage(string methodName) => SendMessage(methodName, (object[])null);
+        public void SendMessage(string methodName, object value) => SendMessage(methodName, new[] { value });
+        void SendMessage(string methodName, object[] args)
         {
             bool received = false;
             foreach (var c in components.ToArray())
                 if (c is MonoBehaviour mb && !c.destroyed)
-                    received |= Scene.Call(mb, methodName, hasValue ? new[] { value } : null);
+                    received |= Scene.Call(mb, methodName, args);
             if (!received) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 

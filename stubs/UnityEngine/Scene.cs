@@ -36,13 +36,8 @@ namespace UnityEngine
         // Stand-in only: empties the scene and the engine's state, so a host can start afresh.
         public static void Reset()
         {
-            foreach (var go in Scene.objects.ToArray()) go.destroyed = true;
-            Scene.objects.Clear();
-            Scene.coroutines.Clear();
-            Scene.invokes.Clear();
-            Scene.pendingDestroy.Clear();
+            Scene.DestroyAll();
             Scene.frame = 0;
-            Physics.contacts.Clear();
             Time.Reset();
             Input.Reset();
             Application.Reset();
@@ -79,25 +74,24 @@ namespace UnityEngine
         internal static bool Call(MonoBehaviour mb, string name, object[] args)
         {
             var m = FindMethod(mb.GetType(), name, args?.Length ?? 0);
-            if (m == null && args != null) m = FindMethod(mb.GetType(), name, 0);
+            if (m == null && args != null) { m = FindMethod(mb.GetType(), name, 0); args = null; }
             if (m == null) return false;
             try
             {
-                var result = m.Invoke(mb, m.GetParameters().Length == 0 ? null : args);
+                var result = m.Invoke(mb, args);
                 if (result is IEnumerator routine) StartCoroutine(mb, routine);
             }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
             return true;
         }
 
-        static IEnumerable<MonoBehaviour> Behaviours(bool enabledOnly = true)
+        // The enabled scripts of active objects, each checked as it is reached, since the scripts
+        // called before it may have disabled or destroyed it.
+        static IEnumerable<MonoBehaviour> Behaviours()
         {
             foreach (var go in objects.ToArray())
-            {
-                if (go.destroyed || !go.activeInHierarchy) continue;
                 foreach (var c in go.components.ToArray())
-                    if (c is MonoBehaviour mb && !mb.destroyed && (!enabledOnly || mb.enabled)) yield return mb;
-            }
+                    if (c is MonoBehaviour mb && !mb.destroyed && mb.enabled && go.activeInHierarchy) yield return mb;
         }
 
         // Sends a message to every script of an object, enabled or not (contacts reach disabled ones).
@@ -111,7 +105,7 @@ namespace UnityEngine
         static void RunStarts()
         {
             foreach (var mb in Behaviours())
-                if (!mb.started && mb.enabled && mb.gameObject.activeInHierarchy)
+                if (!mb.started)
                 {
                     mb.started = true;
                     Call(mb, "Start", null);
@@ -121,7 +115,7 @@ namespace UnityEngine
         static void Broadcast(string message)
         {
             foreach (var mb in Behaviours())
-                if (mb.started && mb.enabled && !mb.destroyed && mb.gameObject.activeInHierarchy) Call(mb, message, null);
+                if (mb.started) Call(mb, message, null);
         }
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
