@@ -80,11 +80,12 @@ public static class Level0
         return msg;
     }
 
-    public static GameObject Effect<T>(string name) where T : Component, new()
+    // A prefab that carries one script, T (an effect, a quest).
+    public static GameObject Prefab<T>(string name) where T : Component, new()
     {
-        var fx = Prefab(name);
-        fx.AddComponent<T>();
-        return fx;
+        var prefab = Prefab(name);
+        prefab.AddComponent<T>();
+        return prefab;
     }
 
     // A cannonball of grade n: "CannonBallN", with its splash and explosion effects.
@@ -95,12 +96,12 @@ public static class Level0
         rb.mass = 0.5f;
         Sphere(ball, 0.3f, true);
         var script = ball.AddComponent<CannonBall>();
-        var splash = Effect<Splash>("Splash");
+        var splash = Prefab<Splash>("Splash");
         var s = splash.GetComponent<Splash>();
         s.fountain = splash.AddComponent<ParticleEmitter>();
         s.splash = s.fountain;
         script.Splash = splash;
-        var explosion = Effect<Explosion>("Explosion");
+        var explosion = Prefab<Explosion>("Explosion");
         explosion.GetComponent<Explosion>().ajh = explosion.AddComponent<ParticleEmitter>();
         script.Explosion = explosion;
         return rb;
@@ -269,19 +270,19 @@ public static class Level0
         save.Savepoint10 = Lighthouse(10, fire, ticker);
         save.Savepoint11 = Lighthouse(11, fire, ticker);
         save.Savepoint12 = Lighthouse(12, fire, ticker);
-        save.Quest1 = Effect<Quest1>("Quest1");
-        save.Quest2 = Effect<Quest2>("Quest2");
-        save.Quest3 = Effect<Quest3>("Quest3");
-        save.Quest4 = Effect<Quest4>("Quest4");
-        save.Quest5 = Effect<Quest5>("Quest5");
-        save.Quest6 = Effect<Quest6>("Quest6");
-        save.Quest7 = Effect<Quest7>("Quest7");
-        save.Quest8 = Effect<Quest8>("Quest8");
-        save.Quest9 = Effect<Quest9>("Quest9");
-        save.Quest10 = Effect<Quest10>("Quest10");
-        save.Quest11 = Effect<Quest11>("Quest11");
-        save.Quest12 = Effect<Quest12>("Quest12");
-        save.QuestEnd = Effect<EndSequence>("QuestEnd");
+        save.Quest1 = Prefab<Quest1>("Quest1");
+        save.Quest2 = Prefab<Quest2>("Quest2");
+        save.Quest3 = Prefab<Quest3>("Quest3");
+        save.Quest4 = Prefab<Quest4>("Quest4");
+        save.Quest5 = Prefab<Quest5>("Quest5");
+        save.Quest6 = Prefab<Quest6>("Quest6");
+        save.Quest7 = Prefab<Quest7>("Quest7");
+        save.Quest8 = Prefab<Quest8>("Quest8");
+        save.Quest9 = Prefab<Quest9>("Quest9");
+        save.Quest10 = Prefab<Quest10>("Quest10");
+        save.Quest11 = Prefab<Quest11>("Quest11");
+        save.Quest12 = Prefab<Quest12>("Quest12");
+        save.QuestEnd = Prefab<EndSequence>("QuestEnd");
         save.Quest0 = Tutorial(save.Quest1, save.Savepoint1.location);
 
         var menuObj = Obj("Menu", null, 0.5f, 0.5f);

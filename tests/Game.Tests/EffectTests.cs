@@ -45,13 +45,13 @@ public class EffectTests : Host
     [Fact]
     public void EachTimedEffectGoesAfterItsOwnTimeAndAWreckSinksAsItGoes()
     {
-        var quick = Level0.Effect<Explosion2>("Explosion2");
-        var particles = Level0.Effect<ParticleDestroy>("Particles");
+        var quick = Level0.Prefab<Explosion2>("Explosion2");
+        var particles = Level0.Prefab<ParticleDestroy>("Particles");
         particles.GetComponent<ParticleDestroy>().life = 2;
-        var despawn = Level0.Effect<Despawn>("Despawn");
+        var despawn = Level0.Prefab<Despawn>("Despawn");
         despawn.GetComponent<Despawn>().Life = 2.5f;
-        var ramirez = Level0.Effect<RamirezExplosion>("RamirezExplosion");
-        var wreck = Level0.Effect<Sinking>("Sinker");
+        var ramirez = Level0.Prefab<RamirezExplosion>("RamirezExplosion");
+        var wreck = Level0.Prefab<Sinking>("Sinker");
         var sinking = wreck.GetComponent<Sinking>();
         sinking.Ship = Level0.Obj("Hull", wreck.transform, 0, 2, 0);
         sinking.Watersplash = wreck.AddComponent<ParticleEmitter>();

@@ -109,7 +109,7 @@ public class ReplayTests : ReplayHost
         l.FireBreath = body.gameObject.AddComponent<ParticleSystem>();
         l.Col = Level0.Box(Level0.Obj("Col", body.transform), 7, 6, 11, true).gameObject.AddComponent<HullCollision>();
         l.Mouth = Level0.Obj("Mouth", body.transform, 0, 3, 5).transform;
-        l.FireBall = Level0.Effect<FireBall>("FireBall");
+        l.FireBall = Level0.Prefab<FireBall>("FireBall");
         Level0.Sphere(l.FireBall, 0.5f, true);
         l.Explosion = Level0.Prefab("Explosion");
         r.TreasureLoc = Point(q, "TreasureLoc", -40, 330);
