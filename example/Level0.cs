@@ -407,6 +407,8 @@ public static class Level0
         var treasures = Obj("Treasures").AddComponent<TreasureSpawner>();
         treasures.Chest = Prefab("Chest");
         Box(treasures.Chest, 2, 2, 2, true);
+        // ShipControl pays its gold for a pickup named Chest, so the clone carries one as a child.
+        Box(Obj("Chest", treasures.Chest.transform), 2, 2, 2, true);
         treasures.Chest.AddComponent<Treasure>();
         var locations = new Transform[13];
         for (int i = 0; i < 13; i++) locations[i] = Obj("TreasureLoc" + (i + 1), treasures.transform, 50 * i, 2.1f, 500).transform;

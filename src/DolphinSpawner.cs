@@ -20,10 +20,9 @@ public class DolphinSpawner : MonoBehaviour {
   
   public IEnumerator OnTriggerExit(Collider theCollision) {
     if (theCollision.gameObject.tag == "Player") {
-      // If the player re-enters within 5 seconds, this still destroys the group assigned in the
-      // newest enter.
+      GameObject Left = Spawn;
       yield return new WaitForSeconds(5);
-      Destroy(Spawn);
+      Destroy(Left);
     }
   }
 }

@@ -84,6 +84,7 @@ public class EndSequenceReplay : MonoBehaviour
         yield return new WaitForSeconds(1);
         Hud.FadeIn();
         StartCoroutine(Music.PlayBackground());
+        Joystick.enabled = true;
         // Destroying the object ends this coroutine, so the sequence cannot repeat from this
         // instance.
         Destroy(gameObject);

@@ -626,6 +626,7 @@ public class ReplayTests : ReplayHost
 
         Until(() => end == null, 6000);
         Assert.True(Find<Camera>("Camera").enabled);
+        Assert.True(Find<FloatingJoystick>("Joystick").enabled);
         Assert.True(Vector3.Distance(new Vector3(333, 2.1f, 422), Player.transform.position) < 0.5f);
         Assert.Equal("GuiFadeIn", Find<Animation>("GUI").LastPlayed);
         Until(() => Find<MusicMan>("Music").CurrentMusic == "Background");

@@ -15,9 +15,11 @@ public class TreasureTests : SeaHost
         var chest = GameObject.Find("Chest(Clone)");
         Assert.Equal(GameObject.Find("TreasureLoc2").transform.position, chest.transform.position);
 
+        int gold = Find<Shop>("Shop").Coins;
         Player.transform.position = chest.transform.position + new Vector3(0, 0, -6);
         Frames(2);
         Assert.Equal("Found", PlayerPrefs.GetString("Treasure2"));
+        Assert.Equal(gold + 100, Find<Shop>("Shop").Coins);
         Assert.Contains("string\tTreasure2\tFound", SavedFile);
         NoErrors();
     }

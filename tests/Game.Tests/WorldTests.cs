@@ -235,6 +235,14 @@ public class WorldTests : Host
         Assert.NotNull(GameObject.Find("DolphinArea(Clone)"));
         Frames(10);
         Assert.Null(GameObject.Find("DolphinArea(Clone)"));
+
+        // Out and back within 5 s: the first leaving takes only the pod it left.
+        SailTo(200);
+        SailTo(600);
+        SailTo(200);
+        var back = GameObject.Find("DolphinArea(Clone)");
+        Frames(300);
+        Assert.Same(back, GameObject.Find("DolphinArea(Clone)"));
     }
 
     [Fact]
