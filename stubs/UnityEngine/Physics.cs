@@ -34,22 +34,66 @@ namespace UnityEngine
         }
 
         public abstract Bounds bounds { get; }
-        internal virtual bool Contains(Vector3 p) => bounds.Contains(p);
+        internal abstract bool Contains(Vector3 p);
 
         // Distance along a ray (normalized direction) to where it enters this collider.
-        internal virtual bool RayHit(Vector3 origin, Vector3 dir, out float distance)
+        internal abstract bool RayHit(Vector3 origin, Vector3 dir, out float distance);
+    }
+
+    // A box around its transform, turned, scaled and moved with it, as in Unity.
+    public class BoxCollider : Collider
+    {
+        public Vector3 center;
+        public Vector3 size = Vector3.one;
+
+        // The box in its transform's own axes, where InverseTransformPoint puts a world point.
+        Bounds Local => new Bounds(center, size);
+        internal Vector3 WorldCenter => transform.TransformPoint(center);
+
+        // The box's three half sizes as world vectors.
+        internal Vector3[] HalfAxes()
         {
-            Bounds b = bounds;
+            Vector3 h = Vector3.Scale(size, transform.lossyScale) * 0.5f;
+            Quaternion r = transform.rotation;
+            return new[] { r * new Vector3(h.x, 0, 0), r * new Vector3(0, h.y, 0), r * new Vector3(0, 0, h.z) };
+        }
+
+        // As Unity's: the world-aligned box that encloses the turned one.
+        public override Bounds bounds
+        {
+            get
+            {
+                Vector3 e = Vector3.zero;
+                foreach (var a in HalfAxes()) e += new Vector3(Mathf.Abs(a.x), Mathf.Abs(a.y), Mathf.Abs(a.z));
+                return new Bounds(WorldCenter, e * 2f);
+            }
+        }
+
+        internal override bool Contains(Vector3 p) => Local.Contains(transform.InverseTransformPoint(p));
+
+        // The point of the box nearest to p.
+        internal Vector3 Closest(Vector3 p)
+        {
+            Vector3 l = transform.InverseTransformPoint(p), min = Local.min, max = Local.max;
+            return transform.TransformPoint(new Vector3(
+                Mathf.Clamp(l.x, min.x, max.x), Mathf.Clamp(l.y, min.y, max.y), Mathf.Clamp(l.z, min.z, max.z)));
+        }
+
+        // The ray in the box's own axes; its distances stay the world's, since the map is linear.
+        internal override bool RayHit(Vector3 origin, Vector3 worldDir, out float distance)
+        {
+            Bounds b = Local;
+            Vector3 o = transform.InverseTransformPoint(origin), dir = transform.InverseTransformPoint(origin + worldDir) - o;
             float tmin = 0f, tmax = float.MaxValue;
             distance = 0;
             for (int i = 0; i < 3; i++)
             {
                 if (Mathf.Abs(dir[i]) < 1e-8f)
                 {
-                    if (origin[i] < b.min[i] || origin[i] > b.max[i]) return false;
+                    if (o[i] < b.min[i] || o[i] > b.max[i]) return false;
                     continue;
                 }
-                float t1 = (b.min[i] - origin[i]) / dir[i], t2 = (b.max[i] - origin[i]) / dir[i];
+                float t1 = (b.min[i] - o[i]) / dir[i], t2 = (b.max[i] - o[i]) / dir[i];
                 if (t1 > t2) { float t = t1; t1 = t2; t2 = t; }
                 tmin = Mathf.Max(tmin, t1);
                 tmax = Mathf.Min(tmax, t2);
@@ -58,15 +102,6 @@ namespace UnityEngine
             distance = tmin;
             return true;
         }
-    }
-
-    // An axis-aligned box around its transform (rotation is not taken into account).
-    public class BoxCollider : Collider
-    {
-        public Vector3 center;
-        public Vector3 size = Vector3.one;
-        public override Bounds bounds => new Bounds(transform.TransformPoint(center), Vector3.Scale(size, Abs(transform.lossyScale)));
-        static Vector3 Abs(Vector3 v) => new Vector3(Mathf.Abs(v.x), Mathf.Abs(v.y), Mathf.Abs(v.z));
     }
 
     public class SphereCollider : Collider
@@ -138,16 +173,26 @@ namespace UnityEngine
         {
             if (a is SphereCollider sa && b is SphereCollider sb)
                 return Vector3.Distance(sa.WorldCenter, sb.WorldCenter) <= sa.WorldRadius + sb.WorldRadius;
-            if (a is SphereCollider s1) return SphereBox(s1, b.bounds);
-            if (b is SphereCollider s2) return SphereBox(s2, a.bounds);
-            return a.bounds.Intersects(b.bounds);
+            if (a is SphereCollider s1) return SphereBox(s1, (BoxCollider)b);
+            if (b is SphereCollider s2) return SphereBox(s2, (BoxCollider)a);
+            return BoxBox((BoxCollider)a, (BoxCollider)b);
         }
 
-        static bool SphereBox(SphereCollider s, Bounds box)
+        static bool SphereBox(SphereCollider s, BoxCollider box) =>
+            Vector3.Distance(s.WorldCenter, box.Closest(s.WorldCenter)) <= s.WorldRadius;
+
+        // Separating axes: the two boxes' own axes are enough here.
+        static bool BoxBox(BoxCollider a, BoxCollider b)
         {
-            Vector3 c = s.WorldCenter, p = new Vector3(
-                Mathf.Clamp(c.x, box.min.x, box.max.x), Mathf.Clamp(c.y, box.min.y, box.max.y), Mathf.Clamp(c.z, box.min.z, box.max.z));
-            return Vector3.Distance(c, p) <= s.WorldRadius;
+            Vector3[] ha = a.HalfAxes(), hb = b.HalfAxes();
+            Vector3 d = b.WorldCenter - a.WorldCenter;
+            foreach (var axis in ha.Concat(hb))
+            {
+                Vector3 n = axis.normalized;
+                float reach = ha.Concat(hb).Sum(h => Mathf.Abs(Vector3.Dot(h, n)));
+                if (Mathf.Abs(Vector3.Dot(d, n)) > reach) return false;
+            }
+            return true;
         }
 
         // One fixed step: bodies move, then overlapping pairs get their enter and exit messages.

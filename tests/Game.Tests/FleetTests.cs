@@ -24,7 +24,7 @@ public class FleetTests : ShipScenes
         Hull<BattleCruiserHull>(cruiser);
         var destroyer = Ship<BattleShipDestroyer>("Destroyer", -60, 40, 0, 1, new Vector3(-60, 0, 40));
         Hull<BattleDestroyerHull>(destroyer);
-        var manOfWar = Ship<BattleShipManOfWar>("ManOfWar", -60, 80, 0, 1, new Vector3(-60, 0, 80));
+        var manOfWar = Ship<BattleShipManOfWar>("ManOfWar", -60, 120, 0, 1, new Vector3(-60, 0, 120)); // beyond the reach of balls fired at the destroyer
         Hull<FleetManofWarHull>(manOfWar);
         var battle = Level0.Obj("BattleFleet").AddComponent<BattleFleet>();
         battle.enabled = false;
@@ -93,7 +93,7 @@ public class FleetTests : ShipScenes
         Assert.Equal(new Vector3(0, 11, 24), map.Challenge);
         var sunk = Level0.Obj("Sunk");
         UnityEngine.Object.Destroy(sunk);
-        var ally = Ship<AllyShip>("Ally", 0, 50, 180, 100, Vector3.zero);
+        var ally = Ship<AllyShip>("Ally", 0, 40, 180, 100, Vector3.zero);
         ally.Enemy1 = sunk;
         ally.Enemy2 = target.gameObject;
         Frames(1);

@@ -31,7 +31,7 @@ public abstract class SeaHost : Host
     // An enemy ship of class T with hull H at p facing yaw: rigidbody (drag 1), sound, a model that
     // sinks, a wake, a drop prefab, guns (the lower half of SideCannonN to port, the upper half to
     // starboard, and the bow pair), four waypoints (8 units ahead, then a 200-unit square) and a
-    // 4×3×10 hull trigger (its box turned with the yaw, since the stand-in's boxes are axis-aligned).
+    // 4×3×10 hull trigger.
     protected static T Warship<T, H>(Vector3 p, float yaw, int health, Rigidbody ball, string name = null)
         where T : MonoBehaviour, new() where H : MonoBehaviour, new()
     {
@@ -72,8 +72,7 @@ public abstract class SeaHost : Host
         }
         if (typeof(T).GetField("currentWaypoint") != null) Set(ship, "currentWaypoint", 1);
         var hull = Level0.Obj("Hull", go.transform);
-        Vector3 size = go.transform.rotation * new Vector3(4, 3, 10);
-        Level0.Box(hull, Mathf.Abs(size.x), 3, Mathf.Abs(size.z), true);
+        Level0.Box(hull, 4, 3, 10, true);
         var h = hull.AddComponent<H>();
         foreach (var f in typeof(H).GetFields().Where(f => f.FieldType == typeof(T))) f.SetValue(h, ship);
         return ship;

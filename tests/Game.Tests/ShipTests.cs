@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -101,6 +102,29 @@ public class ShipTests : SavedGame
         Assert.Equal(139, cannons.Ammo);
         Until(() => !dial.Reloading);
         Assert.Same(dial.Images[15], dial.guiTexture.texture);
+    }
+
+    [Fact]
+    public void ATurnedShipsBroadsidesLeaveToItsLeftAndRightAndMissItsOwnHull()
+    {
+        LoadSaved();
+        var ship = Player.transform;
+        Touch(200, 200, TouchPhase.Began);
+        Frames(1);
+        Touch(280, 200, TouchPhase.Moved);
+        Until(() => ship.eulerAngles.y > 130, 500);
+        Input.SetTouches();
+        Frames(1);
+
+        Tap(Gui("FireLeft"));
+        Tap(Gui("FireRight"));
+        Frames(5);
+        var sides = GameObject.FindGameObjectsWithTag("Untagged").Where(go => go.name == "CannonBall1(Clone)")
+            .Select(go => Vector3.Dot(go.transform.position - ship.position, ship.right)).ToList();
+        Assert.Equal(3, sides.Count(x => x < -8));
+        Assert.Equal(3, sides.Count(x => x > 8));
+        Frames(50);
+        Assert.Equal(50, Player.GetComponent<ShipControl>().Health);
     }
 
     [Fact]

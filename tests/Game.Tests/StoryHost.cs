@@ -210,7 +210,7 @@ public abstract class StoryHost : Host
     static void Escape(RamirezDestroyer ramirez, EnemyAreaTrigger area)
     {
         ramirez.Health = 16;
-        ((BoxCollider)area.collider).size = new Vector3(1, 6, 1);
+        ((BoxCollider)area.collider).size = new Vector3(2, 6, 2);
         area.transform.position = ramirez.transform.position + new Vector3(0, 0, 30);
         foreach (var w in new[] { ramirez.Waypoint1, ramirez.Waypoint2, ramirez.Waypoint3, ramirez.Waypoint4 })
             w.position = area.transform.position;
