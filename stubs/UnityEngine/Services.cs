@@ -160,7 +160,12 @@ namespace UnityEngine
             return new AsyncOperation();
         }
 
-        public static void Quit() => QuitRequested = true;
+        // As Unity does on quitting, PlayerPrefs are written to disk.
+        public static void Quit()
+        {
+            PlayerPrefs.Save();
+            QuitRequested = true;
+        }
 
         internal static void EndFrame()
         {

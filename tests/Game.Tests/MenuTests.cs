@@ -50,7 +50,7 @@ public class MenuTests : Host
     }
 
     [Fact]
-    public void OptionsSlidersAreClampedAndBackSavesTheSettings()
+    public void OptionsSlidersAreClampedAndBackSavesTheSettingsThatExitWritesForTheNextStart()
     {
         PlayerPrefs.SetInt("ReflectiveWater", 2);
         var menu = LoadSavedGame();
@@ -91,6 +91,17 @@ public class MenuTests : Host
         Assert.Equal(0f, PlayerPrefs.GetFloat("SFXVolume"));
         Assert.Equal(1, PlayerPrefs.GetInt("AudioSet"));
         Assert.Equal(1, PlayerPrefs.GetInt("ReflectiveWater"));
+
+        // Exit writes them, and the next start of scene 0 applies them.
+        Tap(menu.Exit);
+        Assert.Contains("float\tMusicVolume\t1", SavedFile);
+        Assert.Contains("int\tReflectiveWater\t1", SavedFile);
+        PlayerPrefs.FilePath = PlayerPrefs.FilePath;
+        menu = LoadSavedGame();
+        Assert.NotNull(GameObject.Find("WaterSimple(Clone)"));
+        Assert.Null(GameObject.Find("WaterReflective(Clone)"));
+        Assert.Equal(1f, Find<MusicMan>("Music").Volume);
+        Assert.Equal(0f, menu.SFXVolume);
     }
 
     [Fact]
