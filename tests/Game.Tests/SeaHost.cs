@@ -9,9 +9,7 @@ using Xunit;
 /// </summary>
 public abstract class SeaHost : Host
 {
-    // Scene 0 with a saved game past the tutorial. The player ships' Hull triggers are made to sit
-    // inside the ship's own box, so that an enemy's ray meets the ship's collider (tagged Player,
-    // the Target's collider) first; Level0's hull encloses the box and is untagged.
+    // Scene 0 with a saved game past the tutorial; extra edits the built scene before play.
     protected static void LoadSea(Action extra = null)
     {
         Application.LevelBuilder = level =>
