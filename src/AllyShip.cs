@@ -185,12 +185,12 @@ public IEnumerator Attack () {
 	if (TargetDist < 10)
 	{
 	
-	// Adds 10 to a quaternion component, and SmoothStep by deltaTime moves only a small part of
+	// Aims 10 degrees past the heading, and SmoothStep by deltaTime moves only a small part of
 	// that, so the turn each step is small.
-	float strafeRotation = transform.rotation.y + 10;
-	Quaternion strafedRotation = transform.rotation;
-	strafedRotation.y = Mathf.SmoothStep(transform.rotation.y, strafeRotation, Time.deltaTime);
-	transform.rotation = strafedRotation;
+	float strafeRotation = transform.eulerAngles.y + 10;
+	Vector3 strafedRotation = transform.eulerAngles;
+	strafedRotation.y = Mathf.SmoothStep(transform.eulerAngles.y, strafeRotation, Time.deltaTime);
+	transform.eulerAngles = strafedRotation;
 	
 	rigidbody.AddRelativeForce(Vector3.forward * 4);
 	}
@@ -210,6 +210,7 @@ public IEnumerator Attack () {
 	// other running Attack calls.
 	yield return new WaitForSeconds (1);
 	reloading = false;
+	if (Target == null) yield break;
 	}
 	
 	// The debug ray is 11 long while the cast reaches 16.

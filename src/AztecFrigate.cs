@@ -179,11 +179,11 @@ public class AztecFrigate : MonoBehaviour
         // Strafes around the player whilst they are within 10 units
         if (playerDist < 10)
         {
-            // This changes the raw quaternion y component, not an angle in degrees.
-            float strafeRotation = transform.rotation.y + 20;
-            Quaternion strafe = transform.rotation;
-            strafe.y = Mathf.SmoothStep(transform.rotation.y, strafeRotation, Time.deltaTime);
-            transform.rotation = strafe;
+            // Turns the heading a small step toward 20 degrees further round.
+            float strafeRotation = transform.eulerAngles.y + 20;
+            Vector3 strafe = transform.eulerAngles;
+            strafe.y = Mathf.SmoothStep(transform.eulerAngles.y, strafeRotation, Time.deltaTime);
+            transform.eulerAngles = strafe;
             // Thrust continues during the strafe, so the ship keeps circling instead of stopping.
             GetComponent<Rigidbody>().AddRelativeForce(Vector3.forward * 2);
         }

@@ -166,11 +166,11 @@ public class AztecScout : MonoBehaviour
         // Strafes around the player whilst they are within 10 units
         if (playerDist < 10)
         {
-            // This changes the raw quaternion y component, not an angle in degrees.
-            float strafeRotation = transform.rotation.y + 20;
-            Quaternion strafe = transform.rotation;
-            strafe.y = Mathf.SmoothStep(transform.rotation.y, strafeRotation, Time.deltaTime);
-            transform.rotation = strafe;
+            // Turns the heading a small step toward 20 degrees further round.
+            float strafeRotation = transform.eulerAngles.y + 20;
+            Vector3 strafe = transform.eulerAngles;
+            strafe.y = Mathf.SmoothStep(transform.eulerAngles.y, strafeRotation, Time.deltaTime);
+            transform.eulerAngles = strafe;
             GetComponent<Rigidbody>().AddRelativeForce(Vector3.forward * 2);
         }
         //Raycasts from the center of the ship to check if the player is on either side of it then prepares to fire the guns if it detects the player.

@@ -190,12 +190,12 @@ public class BattleShipCruiser : MonoBehaviour {
 		//if the player is close enough we 'strafe'
 		if (playerDist < 10) {
 			//float to hold the degrees we'll rotate with and a new update for rotation and motion everytime function runs
-			float strafeRotation = this.transform.rotation.y + 10;
-			Quaternion strafe = this.transform.rotation;
-			// With a 0.02 step the weight sent to SmoothStep is near 0, so the y component barely
+			float strafeRotation = this.transform.eulerAngles.y + 10;
+			Vector3 strafe = this.transform.eulerAngles;
+			// With a 0.02 step the weight sent to SmoothStep is near 0, so the heading barely
 			// moves each step, giving a slow steady turn while the push keeps the ship circling.
-			strafe.y = Mathf.SmoothStep(this.transform.rotation.y, strafeRotation, Time.deltaTime);
-			this.transform.rotation = strafe;
+			strafe.y = Mathf.SmoothStep(this.transform.eulerAngles.y, strafeRotation, Time.deltaTime);
+			this.transform.eulerAngles = strafe;
 			
 			rigidbody.AddRelativeForce(Vector3.forward * 3);
 		}

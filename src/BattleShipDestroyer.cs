@@ -181,12 +181,12 @@ public class BattleShipDestroyer : MonoBehaviour {
 		//if the player is close enough we 'strafe'
 		if (playerDist < 10) {
 			//float to hold the degrees we'll rotate with and a new update for rotation and motion everytime function runs
-			float strafeRotation = this.transform.rotation.y + 30;
-			Quaternion strafe = this.transform.rotation;
+			float strafeRotation = this.transform.eulerAngles.y + 30;
+			Vector3 strafe = this.transform.eulerAngles;
 			// Time.deltaTime as the SmoothStep weight keeps the change to y small each step even
 			// though the target is 30 higher.
-			strafe.y = Mathf.SmoothStep(this.transform.rotation.y, strafeRotation, Time.deltaTime);
-			this.transform.rotation = strafe;
+			strafe.y = Mathf.SmoothStep(this.transform.eulerAngles.y, strafeRotation, Time.deltaTime);
+			this.transform.eulerAngles = strafe;
 			
 			rigidbody.AddRelativeForce(Vector3.forward * 4);
 		}

@@ -189,13 +189,13 @@ public class BattleShipManOfWar : MonoBehaviour
 
         if (playerDist < 10)
         {
-            // Adds 30 to a raw quaternion component and writes it back without normalizing; the
+            // Aims 30 degrees past the heading and writes back a small smoothed step; the
             // result is a continuous turn while within 10 units.
-            float strafeRotation = transform.rotation.y + 30;
-            float strafe = Mathf.SmoothStep(transform.rotation.y, strafeRotation, Time.deltaTime);
-            Quaternion strafeTarget = transform.rotation;
+            float strafeRotation = transform.eulerAngles.y + 30;
+            float strafe = Mathf.SmoothStep(transform.eulerAngles.y, strafeRotation, Time.deltaTime);
+            Vector3 strafeTarget = transform.eulerAngles;
             strafeTarget.y = strafe;
-            transform.rotation = strafeTarget;
+            transform.eulerAngles = strafeTarget;
             rigidbody.AddRelativeForce(Vector3.forward * 5); }
 
         RaycastHit hit = new RaycastHit();

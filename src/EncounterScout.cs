@@ -163,11 +163,11 @@ public class EncounterScout : MonoBehaviour
         if (playerDist < 10)
         {
             // Strafes with a 20 offset instead of the man-of-war's 30.
-            float strafeRotation = transform.rotation.y + 20;
-            float strafe = Mathf.SmoothStep(transform.rotation.y, strafeRotation, Time.deltaTime);
-            Quaternion strafeTarget = transform.rotation;
+            float strafeRotation = transform.eulerAngles.y + 20;
+            float strafe = Mathf.SmoothStep(transform.eulerAngles.y, strafeRotation, Time.deltaTime);
+            Vector3 strafeTarget = transform.eulerAngles;
             strafeTarget.y = strafe;
-            transform.rotation = strafeTarget;
+            transform.eulerAngles = strafeTarget;
             rigidbody.AddRelativeForce(Vector3.forward * 2);
         }
 

@@ -97,7 +97,7 @@ public class EnemyShipBandit : MonoBehaviour
 			rotation.y = tiltY;
 			Ship.transform.rotation = rotation;
 			Sink += 1f;
-			yield return typeof(WaitForFixedUpdate);
+			yield return new WaitForFixedUpdate();
 		}
 		// The pickup is placed at this object's own transform, not at the sunken Ship child, so it
 		// stays at the surface position.
@@ -118,7 +118,7 @@ public class EnemyShipBandit : MonoBehaviour
 			rotation.y = tiltY;
 			Ship.transform.rotation = rotation;
 			Sink += 1f;
-			yield return typeof(WaitForFixedUpdate);
+			yield return new WaitForFixedUpdate();
 		}
 		Object.Destroy(gameObject);
 	}
@@ -132,7 +132,7 @@ public class EnemyShipBandit : MonoBehaviour
 			Quaternion targetRotation = Quaternion.LookRotation(player.transform.position - transform.position);
 			transform.rotation = Quaternion.Slerp(transform.rotation, targetRotation, Time.deltaTime);
 			rigidbody.AddRelativeForce(Vector3.forward * 7f);
-			yield return typeof(WaitForFixedUpdate);
+			yield return new WaitForFixedUpdate();
 		}
 	}
 	/// <summary>
@@ -146,7 +146,7 @@ public class EnemyShipBandit : MonoBehaviour
 			Quaternion targetRotation = Quaternion.LookRotation(Waypoint1.position - transform.position);
 			transform.rotation = Quaternion.Slerp(transform.rotation, targetRotation, Time.deltaTime);
 			rigidbody.AddRelativeForce(Vector3.forward * 8f);
-			yield return typeof(WaitForFixedUpdate);
+			yield return new WaitForFixedUpdate();
 		}
 		if (!Attacking)
 		{
@@ -167,11 +167,11 @@ public class EnemyShipBandit : MonoBehaviour
 
 		if (TargetDist < 10)
 		{
-			float strafeRotation = transform.rotation.y + 30f;
-			float strafeY = Mathf.SmoothStep(transform.rotation.y, strafeRotation, Time.deltaTime);
-			Quaternion rotation = transform.rotation;
+			float strafeRotation = transform.eulerAngles.y + 30f;
+			float strafeY = Mathf.SmoothStep(transform.eulerAngles.y, strafeRotation, Time.deltaTime);
+			Vector3 rotation = transform.eulerAngles;
 			rotation.y = strafeY;
-			transform.rotation = rotation;
+			transform.eulerAngles = rotation;
 			rigidbody.AddRelativeForce(Vector3.forward * 4f);
 		}
 

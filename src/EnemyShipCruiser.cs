@@ -102,7 +102,7 @@ public class EnemyShipCruiser : MonoBehaviour
 			rotation.y = tiltY;
 			Ship.transform.rotation = rotation;
 			Sink += 1f;
-			yield return typeof(WaitForFixedUpdate);
+			yield return new WaitForFixedUpdate();
 		}
 		Wake.emit = false;
 		Object.Instantiate(Drop, transform.position, transform.rotation);
@@ -121,7 +121,7 @@ public class EnemyShipCruiser : MonoBehaviour
 			rotation.y = tiltY;
 			Ship.transform.rotation = rotation;
 			Sink += 1f;
-			yield return typeof(WaitForFixedUpdate);
+			yield return new WaitForFixedUpdate();
 		}
 		Object.Destroy(gameObject);
 	}
@@ -182,11 +182,11 @@ public class EnemyShipCruiser : MonoBehaviour
 
 		if (playerDist < 10f)
 		{
-			float strafeRotation = transform.rotation.y + 10f;
-			float strafeY = Mathf.SmoothStep(transform.rotation.y, strafeRotation, Time.deltaTime);
-			Quaternion rotation = transform.rotation;
+			float strafeRotation = transform.eulerAngles.y + 10f;
+			float strafeY = Mathf.SmoothStep(transform.eulerAngles.y, strafeRotation, Time.deltaTime);
+			Vector3 rotation = transform.eulerAngles;
 			rotation.y = strafeY;
-			transform.rotation = rotation;
+			transform.eulerAngles = rotation;
 			rigidbody.AddRelativeForce(Vector3.forward * 3f);
 		}
 

@@ -181,13 +181,13 @@ public class EnemyShipDestroyer : MonoBehaviour
 		}
 		if (!(playerDist >= 10))
 		{
-			// Works on the raw quaternion y component, not an angle; adding 30 and then writing it
-			// back nudges the heading so the ship circles the player.
-			float strafeRotation = transform.rotation.y + 30;
-			float smoothedY = Mathf.SmoothStep(transform.rotation.y, strafeRotation, Time.deltaTime);
-			Quaternion strafe = transform.rotation;
+			// Aims 30 degrees past the heading; writing back the smoothed step nudges the heading
+			// so the ship circles the player.
+			float strafeRotation = transform.eulerAngles.y + 30;
+			float smoothedY = Mathf.SmoothStep(transform.eulerAngles.y, strafeRotation, Time.deltaTime);
+			Vector3 strafe = transform.eulerAngles;
 			strafe.y = smoothedY;
-			transform.rotation = strafe;
+			transform.eulerAngles = strafe;
 			rigidbody.AddRelativeForce(Vector3.forward * 4);
 		}
 		RaycastHit hit = new RaycastHit();

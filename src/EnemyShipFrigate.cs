@@ -176,13 +176,13 @@ public class EnemyShipFrigate : MonoBehaviour
 		}
 		if (!(playerDist >= 10))
 		{
-			// Changes the raw quaternion y component, not an angle, so the frigate circles the
+			// Nudges the heading toward 20 degrees further round, so the frigate circles the
 			// player when within 10 units.
-			float strafeRotation = transform.rotation.y + 20;
-			float smoothedY = Mathf.SmoothStep(transform.rotation.y, strafeRotation, Time.deltaTime);
-			Quaternion strafe = transform.rotation;
+			float strafeRotation = transform.eulerAngles.y + 20;
+			float smoothedY = Mathf.SmoothStep(transform.eulerAngles.y, strafeRotation, Time.deltaTime);
+			Vector3 strafe = transform.eulerAngles;
 			strafe.y = smoothedY;
-			transform.rotation = strafe;
+			transform.eulerAngles = strafe;
 			rigidbody.AddRelativeForce(Vector3.forward * 3);
 		}
 		RaycastHit hit = new RaycastHit();
@@ -230,8 +230,8 @@ public class EnemyShipFrigate : MonoBehaviour
 		Going = true;
 		while (Vector3.Distance(transform.position, GoLocation.position) > 3)
 		{
-			// Plays the sound on every physics step of the trip.
-			audio.Play();
+			// Starts the sound again whenever it has finished, for the whole trip.
+			if (!audio.isPlaying) audio.Play();
 			Quaternion targetRotation = Quaternion.LookRotation(GoLocation.position - transform.position);
 			transform.rotation = Quaternion.Slerp(transform.rotation, targetRotation, Time.deltaTime);
 			rigidbody.AddRelativeForce(Vector3.forward * 5);

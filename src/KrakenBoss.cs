@@ -31,7 +31,7 @@ public class KrakenBoss : MonoBehaviour
 	{
 		// Update keeps trying to find the Player-tagged object while Player is unset, because
 		// Fight reads Player.position and Player.forward.
-		if (Player == null)
+		if (Player == null && GameObject.FindWithTag("Player") != null)
 			Player = GameObject.FindWithTag("Player").transform;
 	}
 

@@ -103,8 +103,8 @@ using UnityEngine;
 			    		Health--;
 			    		HullCollision.hit = false;
 			    	}
-			    	// Checked every step; once Health drops below 1, Die destroys this object and
-			    	// FixedUpdate stops running.
+			    	// Checked every step; once Health drops below 1, Die disables this script, so
+			    	// FixedUpdate stops at once, and destroys this object.
 			    	if(Health < 1)
 			    		Die();
 			}
@@ -115,6 +115,7 @@ using UnityEngine;
 	   /// </summary>
 	   public virtual void  Die (){
 		  
+			enabled = false;
 			Instantiate(Sinker,(Vector3)transform.position, (Quaternion)transform.rotation);
 		  
 		  

@@ -113,6 +113,7 @@ if (Health < 1) Die();
 
 public void Die()
 {
+enabled = false;
 Instantiate(Sinker, transform.position, transform.rotation);
 // The saved game is reloaded before this object is destroyed; a scene object named "PlayerSave"
 // must exist.

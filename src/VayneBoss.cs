@@ -124,13 +124,13 @@ public class VayneBoss : MonoBehaviour
 		}
 		if(!(playerDist >= 14))
 		{
-			// rotation.y is a quaternion component, not degrees; adding 30 and smoothstepping by
-			// deltaTime nudges it by a small amount each step.
-			var strafeRotation = this.transform.rotation.y + 30;
-			var strafeY = Mathf.SmoothStep(this.transform.rotation.y, strafeRotation, Time.deltaTime);
-			var rotation = this.transform.rotation;
+			// Aiming 30 degrees past the heading and smoothstepping by deltaTime nudges it by a
+			// small amount each step.
+			var strafeRotation = this.transform.eulerAngles.y + 30;
+			var strafeY = Mathf.SmoothStep(this.transform.eulerAngles.y, strafeRotation, Time.deltaTime);
+			var rotation = this.transform.eulerAngles;
 			rotation.y = strafeY;
-			this.transform.rotation = rotation;
+			this.transform.eulerAngles = rotation;
 			this.rigidbody.AddRelativeForce((Vector3.forward * 5));
 		}
 		

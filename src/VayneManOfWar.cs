@@ -102,11 +102,11 @@ public class VayneManOfWar : MonoBehaviour
 		}
 		if(!(playerDist >= 14))
 		{
-			var strafeRotation = this.transform.rotation.y + 30;
-			var strafeY = Mathf.SmoothStep(this.transform.rotation.y, strafeRotation, Time.deltaTime);
-			var rotation = this.transform.rotation;
+			var strafeRotation = this.transform.eulerAngles.y + 30;
+			var strafeY = Mathf.SmoothStep(this.transform.eulerAngles.y, strafeRotation, Time.deltaTime);
+			var rotation = this.transform.eulerAngles;
 			rotation.y = strafeY;
-			this.transform.rotation = rotation;
+			this.transform.eulerAngles = rotation;
 			this.rigidbody.AddRelativeForce((Vector3.forward * 5));
 		}
 		

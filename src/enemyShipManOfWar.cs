@@ -89,7 +89,7 @@ public class EnemyShipManOfWar : MonoBehaviour
             shipRotation.y += .004f;
             Ship.transform.rotation = shipRotation;
             Sink += 1;
-            yield return typeof(WaitForFixedUpdate);
+            yield return new WaitForFixedUpdate();
         }
         // This runs once, between the two sink phases. The drop spawns at this object's transform,
         // not at Ship's.
@@ -107,7 +107,7 @@ public class EnemyShipManOfWar : MonoBehaviour
             shipRotation.y += .004f;
             Ship.transform.rotation = shipRotation;
             Sink += 1;
-            yield return typeof(WaitForFixedUpdate);
+            yield return new WaitForFixedUpdate();
         }
         // This script does not work on this object anymore
         Destroy(gameObject);
@@ -199,12 +199,12 @@ public class EnemyShipManOfWar : MonoBehaviour
         if (playerDist < 10)
         {
                 // Setup strafe
-                float strafeRotation = transform.rotation.y + 30f;
-                Quaternion strafe = transform.rotation;
+                float strafeRotation = transform.eulerAngles.y + 30f;
+                Vector3 strafe = transform.eulerAngles;
                 // SmoothStep with a small deltaTime moves y only a small fraction toward the +30
                 // target on each call.
-                strafe.y = Mathf.SmoothStep(transform.rotation.y, strafeRotation,Time.deltaTime);
-                transform.rotation = strafe;
+                strafe.y = Mathf.SmoothStep(transform.eulerAngles.y, strafeRotation,Time.deltaTime);
+                transform.eulerAngles = strafe;
 				rigidbody.AddRelativeForce(Vector3.forward * 5);
         }
         RaycastHit hit = new RaycastHit();

@@ -72,7 +72,7 @@ public class EnemyShipScout : MonoBehaviour
             shipRotation.y += .004f;
             Ship.transform.rotation = shipRotation;
             Sink += 1;
-            yield return typeof(WaitForFixedUpdate);
+            yield return new WaitForFixedUpdate();
         }
         Wake.emit = false;
         Instantiate(Drop, transform.position, transform.rotation);
@@ -88,7 +88,7 @@ public class EnemyShipScout : MonoBehaviour
             shipRotation.y += .004f;
             Ship.transform.rotation = shipRotation;
             Sink += 1;
-            yield return typeof(WaitForFixedUpdate);
+            yield return new WaitForFixedUpdate();
         }
         // This script does not work on this object anymore
         Destroy(gameObject);
@@ -172,10 +172,10 @@ public class EnemyShipScout : MonoBehaviour
         if (playerDist < 10)
         {
                 // Setup strafe
-                float strafeRotation = transform.rotation.y + 20f;
-                Quaternion strafe = transform.rotation;
-                strafe.y = Mathf.SmoothStep(transform.rotation.y, strafeRotation,Time.deltaTime);
-                transform.rotation = strafe;
+                float strafeRotation = transform.eulerAngles.y + 20f;
+                Vector3 strafe = transform.eulerAngles;
+                strafe.y = Mathf.SmoothStep(transform.eulerAngles.y, strafeRotation,Time.deltaTime);
+                transform.eulerAngles = strafe;
                 rigidbody.AddRelativeForce(Vector3.forward * 2);
         }
         

@@ -61,6 +61,15 @@ public class FleetTests : ShipScenes
     }
 
     [Fact]
+    public void BattleShipDestroyerBesideThePlayerStrafesAFewDegreesRound()
+    {
+        var p = Sail(5).transform.position;
+        var destroyer = Ship<BattleShipDestroyer>("Destroyer", p.x + 8, p.z, 0, 1, new Vector3(p.x + 8, 0, p.z));
+        Frames(10);
+        Assert.InRange(destroyer.transform.eulerAngles.y, 0.1f, 1f);
+    }
+
+    [Fact]
     public void AllySailsItsLegsIdlesAt46AndAboveTurnsOnThePlayerAt45AndSinksAt0()
     {
         var me = Sail(5);

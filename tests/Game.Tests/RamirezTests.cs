@@ -112,6 +112,16 @@ public class RamirezTests : ShipScenes
     }
 
     [Fact]
+    public void VayneManOfWarBesideThePlayerStrafesAFewDegreesRound()
+    {
+        var p = Sail(5).transform.position;
+        var vayne = Ship<VayneManOfWar>("Vayne", p.x + 8, p.z, 0, 40, new Vector3(p.x + 8, 0, p.z + 200));
+        Frames(10);
+        Assert.True(vayne.Hostile);
+        Assert.InRange(vayne.transform.eulerAngles.y, 0.1f, 1f);
+    }
+
+    [Fact]
     public void VayneBossAttacksWhileHostileThenShootsThePillarAndSinks()
     {
         var me = Sail(5);
