@@ -19,17 +19,17 @@ public class CoinCount : MonoBehaviour
 
 	public virtual void FixedUpdate()
 	{
-		// Steps toward the real coin total by Increment per physics step. If Increment does not
-		// divide the gap, Count overshoots and then flips back and forth without ever matching.
+		// Steps toward the real coin total by Increment per physics step; the last step stops at
+		// the total, so Count matches it even when Increment does not divide the gap.
 		if(this.Count < this.Gold.Coins)
 		{
 			this.guiText.material.color = this.PosColor;
-			this.Count += this.Increment;
+			this.Count = Mathf.Min(this.Count + this.Increment, this.Gold.Coins);
 		}
 		if(this.Count > this.Gold.Coins)
 		{
 			this.guiText.material.color = this.NegColor;
-			this.Count -= this.Increment;
+			this.Count = Mathf.Max(this.Count - this.Increment, this.Gold.Coins);
 		}
 		if(this.Count == this.Gold.Coins) this.guiText.material.color = this.NormColor;
 		this.guiText.text = RuntimeServices.op_Addition(this.Count.ToString(), "g");

@@ -56,7 +56,7 @@ public class FloatingJoystick : MonoBehaviour
 					// Normalised to -1 to 1 per axis by dividing by the 80 px radius.
 					this.position = (new Vector2(this.Joy.pixelInset.x + 32, this.Joy.pixelInset.y + 32) - new Vector2(this.Wheel.pixelInset.x + 111, this.Wheel.pixelInset.y + 111)) / 80;
 					this.rotation = Quaternion.LookRotation(new Vector3(this.Wheel.pixelInset.x + 111, 0, this.Wheel.pixelInset.y + 111) - new Vector3(touch.position.x, 0, touch.position.y));
-					this.offset = Vector2.Distance(new Vector2(this.Wheel.pixelInset.x + 100, this.Wheel.pixelInset.y + 100), new Vector2(this.Joy.pixelInset.x, this.Joy.pixelInset.y));
+					this.offset = Vector2.Distance(new Vector2(this.Wheel.pixelInset.x + 111, this.Wheel.pixelInset.y + 111), new Vector2(this.Joy.pixelInset.x + 32, this.Joy.pixelInset.y + 32));
 				}
 				index++;
 			}

@@ -26,6 +26,7 @@ public class HealthBar2 : MonoBehaviour {
 	/// </summary>
 	public virtual void Update () {
 		if (Player == null) {
+			if (GameObject.FindWithTag("Player") == null) return;
 			Player = (ShipControl) GameObject.FindWithTag("Player").GetComponent(typeof(ShipControl));			
 		}
 
@@ -116,8 +117,8 @@ public class HealthBar2 : MonoBehaviour {
 		}
 		
 		// When damaged, Bar1 drops at once to the real health and red Bar2 shows the part still
-		// draining.
-		if (Player.Health < SmoothHealth) {
+		// draining; once they are equal both bars take the real health's width.
+		if (Player.Health <= SmoothHealth) {
 			var width3 = Player.Health * MaxLength * Screen.width;
 			Rect inset3 = Bar1.pixelInset;
 			inset3.width = width3;

@@ -13,7 +13,7 @@ public class HoldupDialog : MonoBehaviour {
 	public GUITexture PayButton;
 	public GUITexture FightButton;
 
-	public virtual void FixedUpdate () {
+	public virtual void Update () {
 		// Touches are read only while the Pay button is enabled, which also gates the Fight
 		// button.
 		if (PayButton.enabled) {

@@ -10,7 +10,7 @@ public class Message : MonoBehaviour {
 	public bool Okay;
 	public GUITexture Button;
 	
-	public virtual void FixedUpdate () {
+	public virtual void Update () {
 		if (Button.enabled) {
 			if (Input.touchCount > 0) {
 				foreach (Touch touch in Input.touches) {

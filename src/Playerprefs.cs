@@ -46,6 +46,7 @@ public class Playerprefs : MonoBehaviour
         // A key that was never saved reads as 0, 0f or an empty string. Fresh progress therefore
         // looks like location 0, health 0 and coins 0.
         location = PlayerPrefs.GetInt("Location");
+        CurrentQuest = PlayerPrefs.GetString("CurrentQuest");
         CurrentShip = PlayerPrefs.GetInt("CurrentShip");
         health = PlayerPrefs.GetInt("Health");
         ammo = PlayerPrefs.GetInt("Ammo");

@@ -29,7 +29,7 @@ public class RenderQueue : MonoBehaviour
                 {
                     // This writes to the shared material, so every object that uses the same
                     // material gets this queue.
-                    t.GetComponent<Renderer>().sharedMaterial.renderQueue = this.queue;
+                    if (t.GetComponent<Renderer>()) t.GetComponent<Renderer>().sharedMaterial.renderQueue = this.queue;
                 }
             }
             else

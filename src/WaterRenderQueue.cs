@@ -24,7 +24,7 @@ public class WaterRenderQueue : MonoBehaviour {
       if (applyToChildren) {
         // Iterating a Transform visits direct children only, not grandchildren.
         foreach (Transform T in transform) {
-          T.GetComponent<Renderer>().sharedMaterial.renderQueue = queue;
+          if (T.GetComponent<Renderer>()) T.GetComponent<Renderer>().sharedMaterial.renderQueue = queue;
         }
       } else {
         print("No renderer found on this GameObject. Check the applyToChildren box to apply settings to children");

@@ -66,10 +66,11 @@ public class WorldMap : MonoBehaviour
 		Gui.Play ("GuiFadeIn");
 		
 		// The world layers return only after the one second wait, letting the interface fade in
-		// first.
+		// first, unless the map was opened again meanwhile.
 		yield return new WaitForSeconds (1); 
 		
-		Camera.main.cullingMask = WorldLayers ;
+		if (!MapMode)
+			Camera.main.cullingMask = WorldLayers ;
 	}
 	
 	

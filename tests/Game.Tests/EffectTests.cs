@@ -101,11 +101,12 @@ public class EffectTests : Host
         Assert.True(Depth(cam, new Vector3(0, 3, 10)) < -1f);
     }
 
-    // An object with a renderer and children: the script's renderer, two children with one
-    // grandchild, and the materials' queues as found (2000).
+    // An object with a renderer and children: the script's renderer, an empty grouping child, two
+    // children with one grandchild, and the materials' queues as found (2000).
     static Material[] Family<T>(string name, bool children) where T : Component, new()
     {
         var parent = Level0.Obj(name);
+        Level0.Obj(name + "Group", parent.transform);
         var child = Level0.Obj(name + "Child1", parent.transform);
         var mats = new[] { Level0.Rend(parent), Level0.Rend(child), Level0.Rend(Level0.Obj(name + "Child2", parent.transform)),
             Level0.Rend(Level0.Obj(name + "Grandchild", child.transform)) }.Select(r => r.sharedMaterial).ToArray();

@@ -130,5 +130,12 @@ public class HudTests : Host
         Assert.Equal("150", oldAmmo.guiText.text);
         Assert.Equal(30 * 0.003f * 1280, old.guiTexture.pixelInset.width, 3);
         Until(() => coins.guiText.text == "0g", 40);
+
+        // A step that does not divide the gap stops at the total.
+        coins.Increment = 30;
+        Find<Shop>("Shop").Coins += 100;
+        Until(() => coins.guiText.text == "100g", 10);
+        Frames(2);
+        Assert.Equal("100g", coins.guiText.text);
     }
 }
