@@ -55,7 +55,7 @@ public class CavernTransition : MonoBehaviour
 			Cover.material.SetFloat("_Alpha", Falloff);
 			RiverAlpha += 0.2f;
 			River.material.SetFloat("_Alpha", RiverAlpha);
-			yield return typeof(WaitForFixedUpdate);
+			yield return new WaitForFixedUpdate();
 		}
 		// The river is hidden only once the blackout is fully opaque.
 		River.enabled = false;
@@ -76,7 +76,7 @@ public class CavernTransition : MonoBehaviour
 			Cover.material.SetFloat("_Alpha", Falloff);
 			RiverAlpha -= 0.2f;
 			River.material.SetFloat("_Alpha", RiverAlpha);
-			yield return typeof(WaitForFixedUpdate);
+			yield return new WaitForFixedUpdate();
 		}
 	}
 

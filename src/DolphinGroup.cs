@@ -10,6 +10,6 @@ public class DolphinGroup : MonoBehaviour {
 	void Update () {
 	// Eases a fraction of the remaining distance each frame, about 2 * deltaTime, so it slows as
 	// it nears Target.
-	transform.position = Vector3.Slerp (transform.position, Target.position, Time.deltaTime * 2); 	
+	transform.position = Vector3.Lerp (transform.position, Target.position, Time.deltaTime * 2); 	
 	}                            
 }

@@ -19,7 +19,7 @@ public IEnumerator Open()
 	Vector3 angles2 = Gate2.localEulerAngles;
 	angles2.y = Gate2.localEulerAngles.y+3;
 	Gate2.localEulerAngles = angles2;
-	yield return typeof(WaitForFixedUpdate);
+	yield return new WaitForFixedUpdate();
 	}
 	Opened=true;
 }
@@ -36,7 +36,7 @@ public IEnumerator Close()
 	Vector3 angles2 = Gate2.localEulerAngles;
 	angles2.y = Gate2.localEulerAngles.y-3;
 	Gate2.localEulerAngles = angles2;
-	yield return typeof(WaitForFixedUpdate);
+	yield return new WaitForFixedUpdate();
 	}
 	Opened=false;
 }

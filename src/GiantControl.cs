@@ -151,7 +151,7 @@ public class GiantControl : MonoBehaviour
         {
             transform.Translate(Vector3.forward * speed);
             t++;
-            yield return typeof(WaitForFixedUpdate);
+            yield return new WaitForFixedUpdate();
         }
 
 
@@ -163,7 +163,7 @@ public class GiantControl : MonoBehaviour
         {
             transform.Translate(Vector3.forward * speed);
             t2++;
-            yield return typeof(WaitForFixedUpdate);
+            yield return new WaitForFixedUpdate();
         }
 
         // Clearing Animate here is what returns control to FixedUpdate.

@@ -22,14 +22,14 @@ public class PirateDenEnemies : MonoBehaviour
 	public IEnumerator Start()
 	{
 		MsgTicker = GameObject.Find("Ticker").GetComponent<Ticker>();
-		// The count is read before the forts fall and written back only at the end. Leaving early
-		// saves neither the count nor this den.
-		int DenCount = PlayerPrefs.GetInt("PirateDenCount");
+		// The ticker shows the stored count plus this den when the forts fall; the stored count is
+		// raised only at the end. Leaving early saves neither the count nor this den.
+		int DenCount;
 		Music = GameObject.Find("Music").GetComponent<MusicMan>();
 		// Waits until all three forts have been destroyed.
 		while (Fort1 != null || Fort2 != null || Fort3 != null)
 			yield return new WaitForFixedUpdate();
-		DenCount++;
+		DenCount = PlayerPrefs.GetInt("PirateDenCount") + 1;
 		StartCoroutine(MsgTicker.Message("Pirate Den\nDestroyed...\n     " + DenCount.ToString() + "/5", new Color(1, 0.75f, 0, 0.5f)));
 		Music.QuestComplete();
 		yield return new WaitForSeconds(0.5f);
@@ -55,7 +55,7 @@ public class PirateDenEnemies : MonoBehaviour
 		Instantiate(Loot, LootSpwaner.position, LootSpwaner.rotation);
 		
 		// Progress is saved last, after the loot spawns.
-		PlayerPrefs.SetInt("PirateDenCount", DenCount);
+		PlayerPrefs.SetInt("PirateDenCount", PlayerPrefs.GetInt("PirateDenCount") + 1);
 		PlayerPrefs.SetInt("PirateDen" + DenNum, 1);
 	}
 }

@@ -117,9 +117,8 @@ public class Quest10 : MonoBehaviour
 			// Each fixed step closes 3% of the remaining gap, so after 120 steps about 97% (1 -
 			// 0.97^120) is covered; PlayerShip animation below takes over the rest.
 			Player.position = Vector3.Lerp(Player.position, GiantPosition.position, 0.03f);
-			// Lerping Euler angles component-wise can turn the long way round when angles wrap
-			// past 360.
-			Player.eulerAngles = Vector3.Lerp(Player.eulerAngles, GiantPosition.eulerAngles, 0.03f);
+			// The rotation is blended as a whole, so the ship turns the short way round.
+			Player.rotation = Quaternion.Lerp(Player.rotation, GiantPosition.rotation, 0.03f);
 			
 			t ++;
 			yield return new WaitForFixedUpdate();
@@ -238,9 +237,9 @@ public class Quest10 : MonoBehaviour
 		while(t3 < 120)
 		{
 			Ramirez.transform.position = Vector3.Lerp(Ramirez.transform.position, RamirezAnim.position, 0.03f);
-			// Only yaw is lerped, keeping the ship's pitch and roll; a plain Mathf.Lerp can spin
-			// the wrong way across 0/360.
-			var whoa = Mathf.Lerp(Ramirez.transform.eulerAngles.y, RamirezAnim.eulerAngles.y, 0.03f);
+			// Only yaw is lerped, keeping the ship's pitch and roll; LerpAngle turns the short way
+			// across 0/360.
+			var whoa = Mathf.LerpAngle(Ramirez.transform.eulerAngles.y, RamirezAnim.eulerAngles.y, 0.03f);
 			
 			var angles = Ramirez.transform.eulerAngles;
 			angles.y = whoa;

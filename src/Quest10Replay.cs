@@ -97,8 +97,8 @@ public class Quest10Replay : MonoBehaviour {
 			// Each step closes 3% of the remaining gap, so after 120 fixed steps about 97% of the
 			// distance is covered (0.97^120 is roughly 0.026), not all of it.
 			Player.position = Vector3.Lerp(Player.position, GiantPosition.position, 0.03f);
-			Player.eulerAngles = Vector3.Lerp(Player.eulerAngles, GiantPosition.eulerAngles, 0.03f);
-			yield return typeof(WaitForFixedUpdate);
+			Player.rotation = Quaternion.Lerp(Player.rotation, GiantPosition.rotation, 0.03f);
+			yield return new WaitForFixedUpdate();
 		}
 
 		PlayerShip.AnimationTarget = GiantPosition;
@@ -115,7 +115,7 @@ public class Quest10Replay : MonoBehaviour {
 			Color fadeIn = Fade.color;
 			fadeIn.a += 0.02f;
 			Fade.color = fadeIn;
-			yield return typeof(WaitForFixedUpdate);
+			yield return new WaitForFixedUpdate();
 		}
 		yield return new WaitForSeconds(1);
 		
@@ -129,7 +129,7 @@ public class Quest10Replay : MonoBehaviour {
 			Color fadeOut = Fade.color;
 			fadeOut.a -= 0.02f;
 			Fade.color = fadeOut;
-			yield return typeof(WaitForFixedUpdate);
+			yield return new WaitForFixedUpdate();
 		}
 		Map.enabled = true;
 		yield return new WaitForSeconds(4);
@@ -152,15 +152,15 @@ public class Quest10Replay : MonoBehaviour {
 		for (var t = 0; t < 120; t++){
 			GiantTransform.position = Vector3.Lerp(GiantTransform.position, new Vector3(81, 0, -118), 0.02f);
 			GiantTransform.eulerAngles = Vector3.Lerp(GiantTransform.eulerAngles, new Vector3(0, 47, 0), 0.02f);
-			yield return typeof(WaitForFixedUpdate);
+			yield return new WaitForFixedUpdate();
 		}
 		for (var t2 = 0; t2 < 120; t2++){
 			Ramirez.transform.position = Vector3.Lerp(Ramirez.transform.position, RamirezAnim.position, 0.03f);
 			Vector3 ramirezAngles = Ramirez.transform.eulerAngles;
 			// Only the yaw is blended; pitch and roll keep their current values.
-			ramirezAngles.y = Mathf.Lerp(Ramirez.transform.eulerAngles.y, RamirezAnim.eulerAngles.y, 0.03f);
+			ramirezAngles.y = Mathf.LerpAngle(Ramirez.transform.eulerAngles.y, RamirezAnim.eulerAngles.y, 0.03f);
 			Ramirez.transform.eulerAngles = ramirezAngles;
-			yield return typeof(WaitForFixedUpdate);
+			yield return new WaitForFixedUpdate();
 		}
 		RamirezShip.Target = RamirezAnim;
 		RamirezSpeech.Play("SpeechBubble");

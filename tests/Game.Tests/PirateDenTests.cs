@@ -69,6 +69,18 @@ public class PirateDenTests : SeaHost
     }
 
     [Fact]
+    public void TwoDensTakenAtOnceBothCount()
+    {
+        PlayerPrefs.SetInt("PirateDenCount", 1);
+        LoadSea(DenScene);
+        SailTo(DenPos(1)); // its forts open fire and, across the ship, sink one another
+        SailTo(DenPos(2));
+        foreach (var gun in new[] { "FireLeft", "FireRight", "FireForward" }) Tap(Find<GUITexture>(gun));
+        Until(() => PlayerPrefs.GetInt("PirateDen1") == 1 && PlayerPrefs.GetInt("PirateDen2") == 1, 600);
+        Assert.Equal(3, PlayerPrefs.GetInt("PirateDenCount"));
+    }
+
+    [Fact]
     public void ADenAlreadyTakenIsRemovedAndAnotherSpawnsItsEnemiesOnlyOnce()
     {
         PlayerPrefs.SetInt("PirateDen1", 1);
