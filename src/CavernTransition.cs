@@ -33,7 +33,7 @@ public class CavernTransition : MonoBehaviour
 	{
 		// A missing player, for example after respawn, is found again and the cavern is faded back
 		// out.
-		if ((UnityEngine.Object)Player == (UnityEngine.Object)null)
+		if (Player == null)
 		{
 			Player = GameObject.FindWithTag("Player");
 			StartCoroutine(OnTriggerExit());
@@ -46,10 +46,8 @@ public class CavernTransition : MonoBehaviour
 		// fixed amounts per step.
 		while (Blackout.material.color.a < 1f)
 		{
-			float a = Blackout.material.color.a + 0.008f;
 			Color color = Blackout.material.color;
-			float a2;
-			color.a = a2 = a;
+			color.a += 0.008f;
 			Blackout.material.color = color;
 			Falloff += 0.006f;
 			Cover.material.SetFloat("_Alpha", Falloff);
@@ -67,10 +65,8 @@ public class CavernTransition : MonoBehaviour
 		River.enabled = true;
 		while (Blackout.material.color.a > 0f)
 		{
-			float a = Blackout.material.color.a - 0.008f;
 			Color color = Blackout.material.color;
-			float a2;
-			color.a = a2 = a;
+			color.a -= 0.008f;
 			Blackout.material.color = color;
 			Falloff -= 0.006f;
 			Cover.material.SetFloat("_Alpha", Falloff);
@@ -82,10 +78,8 @@ public class CavernTransition : MonoBehaviour
 
 	public virtual void Opaque()
 	{
-		int num = 0;
 		Color color = Blackout.material.color;
-		float a;
-		color.a = a = num;
+		color.a = 0f;
 		Blackout.material.color = color;
 		Falloff = 0f;
 		Cover.material.SetFloat("_Alpha", Falloff);
