@@ -42,19 +42,19 @@ using UnityEngine;
 		public Transform AnimationTarget;
 	
 		public virtual void  Start (){
-			moveJoystick = (FloatingJoystick)((GameObject)GameObject.Find("Joystick")).GetComponent(typeof(FloatingJoystick));
-	        cameraTransform = (Transform)((GameObject)GameObject.Find("CameraPivot")).GetComponent(typeof(Transform));
+			moveJoystick = (FloatingJoystick)GameObject.Find("Joystick").GetComponent(typeof(FloatingJoystick));
+	        cameraTransform = (Transform)GameObject.Find("CameraPivot").GetComponent(typeof(Transform));
 	    	
-	    	Forward = (Button)((GameObject)GameObject.Find("FireForward")).GetComponent(typeof(Button));
-	    	Right = (Button)((GameObject)GameObject.Find("FireRight")).GetComponent(typeof(Button));
-	    	Left = (Button)((GameObject)GameObject.Find("FireLeft")).GetComponent(typeof(Button));
+	    	Forward = (Button)GameObject.Find("FireForward").GetComponent(typeof(Button));
+	    	Right = (Button)GameObject.Find("FireRight").GetComponent(typeof(Button));
+	    	Left = (Button)GameObject.Find("FireLeft").GetComponent(typeof(Button));
 	    }
 		
 	    public virtual void  FixedUpdate (){
 	    	
 	   		// Only used to compare against HullCollision.hit, so that check really means hit is
 	   		// true.
-	   		bool BoatSank = true;
+	   		bool CollisionHit = true;
 	   		
 			if(Animate)
 			{
@@ -96,7 +96,7 @@ using UnityEngine;
 					if(Right.Hit && !Rightloading  && Ammo > 5)
 			    		StartCoroutine(fireRight());
 			    
-			    	if(HullCollision.hit == BoatSank)
+			    	if(HullCollision.hit == CollisionHit)
 			    	{
 			    		// Each hull hit costs 1 health and is reset here, so one hit counts once
 			    		// however long it lasts.
@@ -116,7 +116,7 @@ using UnityEngine;
 	   public virtual void  Die (){
 		  
 			enabled = false;
-			Instantiate(Sinker,(Vector3)transform.position, (Quaternion)transform.rotation);
+			Instantiate(Sinker,transform.position, transform.rotation);
 		  
 		  
 			// Needs an object named "PlayerSave" in the scene that handles "Load".
@@ -128,8 +128,8 @@ using UnityEngine;
 		public virtual System.Collections.IEnumerator fireForward (){
 	        this.audio.Play();
 	    	Ammo -=2;
-	    	Instantiate(CannonBall,(Vector3)ForwardCannonA.position + ForwardCannonA.forward, (Quaternion)ForwardCannonA.rotation);
-			Instantiate(CannonBall,(Vector3)ForwardCannonB.position + ForwardCannonB.forward, (Quaternion)ForwardCannonB.rotation);
+	    	Instantiate(CannonBall,ForwardCannonA.position + ForwardCannonA.forward, ForwardCannonA.rotation);
+			Instantiate(CannonBall,ForwardCannonB.position + ForwardCannonB.forward, ForwardCannonB.rotation);
 	    	Reloading = true;
 			yield return new WaitForSeconds(1);
 			Reloading = false;
@@ -140,13 +140,13 @@ using UnityEngine;
 	    	this.audio.Play();
 	    	this.Ammo -= 3;
 			Rightloading = true;
-	    	Instantiate(CannonBall,(Vector3)SideCannon5.position + SideCannon5.forward, (Quaternion)SideCannon5.rotation);
+	    	Instantiate(CannonBall,SideCannon5.position + SideCannon5.forward, SideCannon5.rotation);
 	        // The 0.01 s gaps fire the three balls one after another rather than all at once; the
 	        // reload flag stays set for a further 1 second after.
 	        yield return new WaitForSeconds(0.01f);
-	        Instantiate(CannonBall,(Vector3)SideCannon4.position + SideCannon4.forward, (Quaternion)SideCannon4.rotation);
+	        Instantiate(CannonBall,SideCannon4.position + SideCannon4.forward, SideCannon4.rotation);
 	        yield return new WaitForSeconds(0.01f);
-	        Instantiate(CannonBall,(Vector3)SideCannon6.position + SideCannon6.forward, (Quaternion)SideCannon6.rotation);
+	        Instantiate(CannonBall,SideCannon6.position + SideCannon6.forward, SideCannon6.rotation);
 			yield return new WaitForSeconds(1);
 			Rightloading = false;
 			yield break;
@@ -156,11 +156,11 @@ using UnityEngine;
 	        this.audio.Play();
 	    	this.Ammo -=3;
 			Leftloading = true;
-	    	Instantiate(CannonBall,(Vector3)SideCannon1.position + SideCannon1.forward, (Quaternion)SideCannon1.rotation);
+	    	Instantiate(CannonBall,SideCannon1.position + SideCannon1.forward, SideCannon1.rotation);
 	        yield return new WaitForSeconds(0.01f);
-	    	Instantiate(CannonBall,(Vector3)SideCannon3.position + SideCannon3.forward, (Quaternion)SideCannon3.rotation);
+	    	Instantiate(CannonBall,SideCannon3.position + SideCannon3.forward, SideCannon3.rotation);
 	        yield return new WaitForSeconds(0.01f);
-	    	Instantiate(CannonBall,(Vector3)SideCannon2.position + SideCannon2.forward, (Quaternion)SideCannon2.rotation);
+	    	Instantiate(CannonBall,SideCannon2.position + SideCannon2.forward, SideCannon2.rotation);
 			yield return new WaitForSeconds(1);
 			Leftloading = false;
 			yield break;
