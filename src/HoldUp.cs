@@ -57,8 +57,8 @@ public class HoldUp : MonoBehaviour
 		Cam.target = (Transform)GameObject.FindWithTag("Player").GetComponent(typeof(Transform));
 		yield return new WaitForSeconds(1f);
 		Dialog.Open();
-		bool flag = false;
-		while (!flag)
+		bool fightChosen = false;
+		while (!fightChosen)
 		{
 			if (Dialog.Pay)
 			{
@@ -86,21 +86,21 @@ public class HoldUp : MonoBehaviour
 				Bandit1.Health -= 5;
 				Bandit2.Health -= 5;
 				StartCoroutine(Music.PlayBattle());
-				flag = true;
+				fightChosen = true;
 			}
 			yield return typeof(WaitForFixedUpdate);
 		}
 		Joystick.enabled = true;
-		bool flag2 = false;
-		while (!flag2)
+		bool banditsGone = false;
+		while (!banditsGone)
 		{
 			// Destroyed Unity objects compare equal to null, so this detects both bandits being
 			// gone.
-			if ((UnityEngine.Object)Bandit1 == (UnityEngine.Object)null && (UnityEngine.Object)Bandit2 == (UnityEngine.Object)null)
+			if (Bandit1 == null && Bandit2 == null)
 			{
-				flag2 = true;
+				banditsGone = true;
 			}
-			if ((UnityEngine.Object)Player == (UnityEngine.Object)null)
+			if (Player == null)
 			{
 				StartCoroutine(Music.PlayBackground());
 				// Clearing every Spawned flag lets the hold-up spawn again after the player is
