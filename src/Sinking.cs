@@ -23,22 +23,19 @@ public class Sinking : MonoBehaviour
     public virtual IEnumerator Die()
     {
 
-        float x = Ship.transform.position.y - 0.02f;
-        Vector3 temp = Ship.transform.position;
-        temp.y = x;
-        Ship.transform.position = temp;
+        Vector3 position = Ship.transform.position;
+        position.y = Ship.transform.position.y - 0.02f;
+        Ship.transform.position = position;
 
         // Edits raw quaternion components, so the tilt is approximate and the rotation is not
         // normalised.
-        float y = Ship.transform.rotation.x + 0.001f;
-        Quaternion temp2 = Ship.transform.rotation;
-        temp2.x = y;
-        Ship.transform.rotation = temp2;
+        Quaternion xTilted = Ship.transform.rotation;
+        xTilted.x = Ship.transform.rotation.x + 0.001f;
+        Ship.transform.rotation = xTilted;
 
-        float z = Ship.transform.rotation.y + 0.001f;
-        Quaternion temp3 = Ship.transform.rotation;
-        temp3.y = z;
-        Ship.transform.rotation = temp3;
+        Quaternion yTilted = Ship.transform.rotation;
+        yTilted.y = Ship.transform.rotation.y + 0.001f;
+        Ship.transform.rotation = yTilted;
 
         yield return new WaitForSeconds(2);
 
