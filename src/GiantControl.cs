@@ -26,12 +26,12 @@ public class GiantControl : MonoBehaviour
 
     public virtual void Start()
     {
-        moveJoystick = (FloatingJoystick)((GameObject)GameObject.Find("Joystick")).GetComponent(typeof(FloatingJoystick));
-        cameraTransform = (Transform)((GameObject)GameObject.Find("CameraPivot")).GetComponent(typeof(Transform));
+        moveJoystick = (FloatingJoystick)GameObject.Find("Joystick").GetComponent(typeof(FloatingJoystick));
+        cameraTransform = (Transform)GameObject.Find("CameraPivot").GetComponent(typeof(Transform));
 
-        Forward = (Button)((GameObject)GameObject.Find("FireForward")).GetComponent(typeof(Button));
-        Right = (Button)((GameObject)GameObject.Find("FireRight")).GetComponent(typeof(Button));
-        Left = (Button)((GameObject)GameObject.Find("FireLeft")).GetComponent(typeof(Button));
+        Forward = (Button)GameObject.Find("FireForward").GetComponent(typeof(Button));
+        Right = (Button)GameObject.Find("FireRight").GetComponent(typeof(Button));
+        Left = (Button)GameObject.Find("FireLeft").GetComponent(typeof(Button));
     }
 
     public virtual void FixedUpdate()
