@@ -82,19 +82,16 @@ public class EnemyShipBandit : MonoBehaviour
 		float Sink = 0f;
 		while (Sink < 60f)
 		{
-			float sinkY = Ship.transform.position.y - 0.04f;
 			Vector3 position = Ship.transform.position;
-			position.y = sinkY;
+			position.y = Ship.transform.position.y - 0.04f;
 			Ship.transform.position = position;
 			// This edits the raw quaternion components and adds 0.004 each step, not degrees, so
 			// the tilt grows unevenly as the quaternion changes.
-			float tiltX = Ship.transform.rotation.x + 0.004f;
 			Quaternion rotation = Ship.transform.rotation;
-			rotation.x = tiltX;
+			rotation.x = Ship.transform.rotation.x + 0.004f;
 			Ship.transform.rotation = rotation;
-			float tiltY = Ship.transform.rotation.y + 0.004f;
 			rotation = Ship.transform.rotation;
-			rotation.y = tiltY;
+			rotation.y = Ship.transform.rotation.y + 0.004f;
 			Ship.transform.rotation = rotation;
 			Sink += 1f;
 			yield return new WaitForFixedUpdate();
@@ -105,17 +102,14 @@ public class EnemyShipBandit : MonoBehaviour
 		Object.Instantiate(Drop, transform.position, transform.rotation);
 		while (Sink < 110f)
 		{
-			float sinkY = Ship.transform.position.y - 0.04f;
 			Vector3 position = Ship.transform.position;
-			position.y = sinkY;
+			position.y = Ship.transform.position.y - 0.04f;
 			Ship.transform.position = position;
-			float tiltX = Ship.transform.rotation.x + 0.004f;
 			Quaternion rotation = Ship.transform.rotation;
-			rotation.x = tiltX;
+			rotation.x = Ship.transform.rotation.x + 0.004f;
 			Ship.transform.rotation = rotation;
-			float tiltY = Ship.transform.rotation.y + 0.004f;
 			rotation = Ship.transform.rotation;
-			rotation.y = tiltY;
+			rotation.y = Ship.transform.rotation.y + 0.004f;
 			Ship.transform.rotation = rotation;
 			Sink += 1f;
 			yield return new WaitForFixedUpdate();
