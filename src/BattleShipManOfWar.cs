@@ -192,9 +192,8 @@ public class BattleShipManOfWar : MonoBehaviour
             // Aims 30 degrees past the heading and writes back a small smoothed step; the
             // result is a continuous turn while within 10 units.
             float strafeRotation = transform.eulerAngles.y + 30;
-            float strafe = Mathf.SmoothStep(transform.eulerAngles.y, strafeRotation, Time.deltaTime);
             Vector3 strafeTarget = transform.eulerAngles;
-            strafeTarget.y = strafe;
+            strafeTarget.y = Mathf.SmoothStep(transform.eulerAngles.y, strafeRotation, Time.deltaTime);
             transform.eulerAngles = strafeTarget;
             rigidbody.AddRelativeForce(Vector3.forward * 5); }
 

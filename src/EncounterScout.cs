@@ -164,9 +164,8 @@ public class EncounterScout : MonoBehaviour
         {
             // Strafes with a 20 offset instead of the man-of-war's 30.
             float strafeRotation = transform.eulerAngles.y + 20;
-            float strafe = Mathf.SmoothStep(transform.eulerAngles.y, strafeRotation, Time.deltaTime);
             Vector3 strafeTarget = transform.eulerAngles;
-            strafeTarget.y = strafe;
+            strafeTarget.y = Mathf.SmoothStep(transform.eulerAngles.y, strafeRotation, Time.deltaTime);
             transform.eulerAngles = strafeTarget;
             rigidbody.AddRelativeForce(Vector3.forward * 2);
         }

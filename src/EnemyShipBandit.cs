@@ -162,9 +162,8 @@ public class EnemyShipBandit : MonoBehaviour
 		if (TargetDist < 10)
 		{
 			float strafeRotation = transform.eulerAngles.y + 30f;
-			float strafeY = Mathf.SmoothStep(transform.eulerAngles.y, strafeRotation, Time.deltaTime);
 			Vector3 rotation = transform.eulerAngles;
-			rotation.y = strafeY;
+			rotation.y = Mathf.SmoothStep(transform.eulerAngles.y, strafeRotation, Time.deltaTime);
 			transform.eulerAngles = rotation;
 			rigidbody.AddRelativeForce(Vector3.forward * 4f);
 		}

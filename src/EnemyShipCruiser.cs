@@ -177,9 +177,8 @@ public class EnemyShipCruiser : MonoBehaviour
 		if (playerDist < 10f)
 		{
 			float strafeRotation = transform.eulerAngles.y + 10f;
-			float strafeY = Mathf.SmoothStep(transform.eulerAngles.y, strafeRotation, Time.deltaTime);
 			Vector3 rotation = transform.eulerAngles;
-			rotation.y = strafeY;
+			rotation.y = Mathf.SmoothStep(transform.eulerAngles.y, strafeRotation, Time.deltaTime);
 			transform.eulerAngles = rotation;
 			rigidbody.AddRelativeForce(Vector3.forward * 3f);
 		}

@@ -184,9 +184,8 @@ public class EnemyShipDestroyer : MonoBehaviour
 			// Aims 30 degrees past the heading; writing back the smoothed step nudges the heading
 			// so the ship circles the player.
 			float strafeRotation = transform.eulerAngles.y + 30;
-			float smoothedY = Mathf.SmoothStep(transform.eulerAngles.y, strafeRotation, Time.deltaTime);
 			Vector3 strafe = transform.eulerAngles;
-			strafe.y = smoothedY;
+			strafe.y = Mathf.SmoothStep(transform.eulerAngles.y, strafeRotation, Time.deltaTime);
 			transform.eulerAngles = strafe;
 			rigidbody.AddRelativeForce(Vector3.forward * 4);
 		}

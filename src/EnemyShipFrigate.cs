@@ -179,9 +179,8 @@ public class EnemyShipFrigate : MonoBehaviour
 			// Nudges the heading toward 20 degrees further round, so the frigate circles the
 			// player when within 10 units.
 			float strafeRotation = transform.eulerAngles.y + 20;
-			float smoothedY = Mathf.SmoothStep(transform.eulerAngles.y, strafeRotation, Time.deltaTime);
 			Vector3 strafe = transform.eulerAngles;
-			strafe.y = smoothedY;
+			strafe.y = Mathf.SmoothStep(transform.eulerAngles.y, strafeRotation, Time.deltaTime);
 			transform.eulerAngles = strafe;
 			rigidbody.AddRelativeForce(Vector3.forward * 3);
 		}

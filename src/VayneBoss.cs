@@ -127,9 +127,8 @@ public class VayneBoss : MonoBehaviour
 			// Aiming 30 degrees past the heading and smoothstepping by deltaTime nudges it by a
 			// small amount each step.
 			var strafeRotation = this.transform.eulerAngles.y + 30;
-			var strafeY = Mathf.SmoothStep(this.transform.eulerAngles.y, strafeRotation, Time.deltaTime);
 			var rotation = this.transform.eulerAngles;
-			rotation.y = strafeY;
+			rotation.y = Mathf.SmoothStep(this.transform.eulerAngles.y, strafeRotation, Time.deltaTime);
 			this.transform.eulerAngles = rotation;
 			this.rigidbody.AddRelativeForce((Vector3.forward * 5));
 		}

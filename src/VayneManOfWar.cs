@@ -103,9 +103,8 @@ public class VayneManOfWar : MonoBehaviour
 		if(!(playerDist >= 14))
 		{
 			var strafeRotation = this.transform.eulerAngles.y + 30;
-			var strafeY = Mathf.SmoothStep(this.transform.eulerAngles.y, strafeRotation, Time.deltaTime);
 			var rotation = this.transform.eulerAngles;
-			rotation.y = strafeY;
+			rotation.y = Mathf.SmoothStep(this.transform.eulerAngles.y, strafeRotation, Time.deltaTime);
 			this.transform.eulerAngles = rotation;
 			this.rigidbody.AddRelativeForce((Vector3.forward * 5));
 		}
