@@ -60,13 +60,13 @@ public class Quest9Replay : MonoBehaviour
 		Map = (MiniMap)GameObject.Find("Map").GetComponent(typeof(MiniMap));
 		Music = (MusicMan)GameObject.Find("Music").GetComponent(typeof(MusicMan));
 		Store = (Shop)GameObject.Find("Shop").GetComponent(typeof(Shop));
-		Player = (Transform)((GameObject)GameObject.FindWithTag("Player")).GetComponent(typeof(Transform));
-		PlayerStats = (ShipControl)((GameObject)GameObject.FindWithTag("Player")).GetComponent(typeof(ShipControl));
+		Player = (Transform)GameObject.FindWithTag("Player").GetComponent(typeof(Transform));
+		PlayerStats = (ShipControl)GameObject.FindWithTag("Player").GetComponent(typeof(ShipControl));
 		Icon = (QuestIcon)GameObject.Find("QuestIconBattle").GetComponent(typeof(QuestIcon));
 		Player.position = new Vector3(80, 2.1f, -124);
 		Map.ChallengeActive = true;
 		Map.Challenge = new Vector3(106, 11, -83);
-		((Behaviour)QuestTrigger).enabled = true;
+		QuestTrigger.enabled = true;
 		// Each trigger is enabled only when its step is reached, so entering an area early has no
 		// effect.
 		while (!QuestTrigger.enter)
@@ -83,14 +83,14 @@ public class Quest9Replay : MonoBehaviour
 		yield return new WaitForSeconds(1);
 		FollowSpeech.Speak();
 		yield return new WaitForSeconds(3);
-		Cam.target = (Transform)((GameObject)GameObject.FindWithTag("Player")).GetComponent(typeof(Transform));
-		((Behaviour)Joystick).enabled = true;
+		Cam.target = (Transform)GameObject.FindWithTag("Player").GetComponent(typeof(Transform));
+		Joystick.enabled = true;
 		yield return new WaitForSeconds(2);
 		// The escort's route runs alongside the rest of the script; nothing here waits for it to
 		// finish.
 		StartCoroutine_Auto(SanpedroShip.Goto0());
 		Map.Challenge = new Vector3(24, 11, -386);
-		((Behaviour)QuestTrigger2).enabled = true;
+		QuestTrigger2.enabled = true;
 		while (!QuestTrigger2.enter)
 		{
 			yield return null;
@@ -122,16 +122,16 @@ public class Quest9Replay : MonoBehaviour
 		StartCoroutine_Auto(Vayne.Goto2());
 		StartCoroutine_Auto(SanpedroShip.Goto2());
 		yield return new WaitForSeconds(3);
-		Cam.target = (Transform)((GameObject)GameObject.FindWithTag("Player")).GetComponent(typeof(Transform));
-		((Behaviour)Joystick).enabled = true;
+		Cam.target = (Transform)GameObject.FindWithTag("Player").GetComponent(typeof(Transform));
+		Joystick.enabled = true;
 		Map.Challenge = new Vector3(-57, 11, -426);
-		((Behaviour)QuestTrigger3).enabled = true;
+		QuestTrigger3.enabled = true;
 		while (!QuestTrigger3.enter)
 		{
 			yield return null;
 		}
 		Joystick.Disable();
-		((Behaviour)Map).enabled = false;
+		Map.enabled = false;
 		Fader.Play();
 		StartCoroutine_Auto(Music.PlayEncounter());
 		yield return new WaitForSeconds(0.5f);
@@ -140,12 +140,12 @@ public class Quest9Replay : MonoBehaviour
 		// Hands control back to the battle at 80% of the "BattleStart" clip; the next wait adds
 		// 30% more, so control returns at about 110% of the clip, shortly after it ends.
 		yield return new WaitForSeconds(WaitSequence["BattleStart"].length * 0.8f);
-		((Behaviour)Fleet1).enabled = true;
-		((Behaviour)Battle).enabled = true;
+		Fleet1.enabled = true;
+		Battle.enabled = true;
 		yield return new WaitForSeconds(WaitSequence["BattleStart"].length * 0.3f);
-		Cam.target = (Transform)((GameObject)GameObject.FindWithTag("Player")).GetComponent(typeof(Transform));
-		((Behaviour)Joystick).enabled = true;
-		((Behaviour)Map).enabled = true;
+		Cam.target = (Transform)GameObject.FindWithTag("Player").GetComponent(typeof(Transform));
+		Joystick.enabled = true;
+		Map.enabled = true;
 		StartCoroutine_Auto(Music.PlayBattle());
 		StartCoroutine_Auto(Ramirez.AttackEnemies());
 		StartCoroutine_Auto(Vayne.AttackEnemies());
@@ -157,12 +157,12 @@ public class Quest9Replay : MonoBehaviour
 		{
 			yield return null;
 		}
-		((Behaviour)Fleet2).enabled = true;
+		Fleet2.enabled = true;
 		while (Fleet2 != null)
 		{
 			yield return null;
 		}
-		((Behaviour)Fleet3).enabled = true;
+		Fleet3.enabled = true;
 		while (Fleet3 != null)
 		{
 			yield return null;
@@ -186,21 +186,21 @@ public class Quest9Replay : MonoBehaviour
 		// Setting the health directly makes the sinking happen on cue, whatever damage the
 		// scripted volleys actually do.
 		SanpedroShip.Health = 0;
-		((Transform)((GameObject)GameObject.FindWithTag("Player")).GetComponent(typeof(Transform))).position = new Vector3(-64, 2.1f, -520);
+		((Transform)GameObject.FindWithTag("Player").GetComponent(typeof(Transform))).position = new Vector3(-64, 2.1f, -520);
 		yield return new WaitForSeconds(1);
-		Cam.target = (Transform)((GameObject)GameObject.FindWithTag("Player")).GetComponent(typeof(Transform));
-		BetrayalSpeech.Target = (Transform)((GameObject)GameObject.FindWithTag("Player")).GetComponent(typeof(Transform));
+		Cam.target = (Transform)GameObject.FindWithTag("Player").GetComponent(typeof(Transform));
+		BetrayalSpeech.Target = (Transform)GameObject.FindWithTag("Player").GetComponent(typeof(Transform));
 		BetrayalSpeech.Speak();
 		yield return new WaitForSeconds(2);
 		Cam.target = SanpedroShipTrans;
 		RunSpeech.Speak();
 		yield return new WaitForSeconds(3);
-		Cam.target = (Transform)((GameObject)GameObject.FindWithTag("Player")).GetComponent(typeof(Transform));
-		((Behaviour)Joystick).enabled = true;
+		Cam.target = (Transform)GameObject.FindWithTag("Player").GetComponent(typeof(Transform));
+		Joystick.enabled = true;
 		Ramirez.Health = 45;
 		Vayne.Health = 45;
 		Map.Challenge = new Vector3(-312, 11, -508);
-		((Behaviour)QuestTrigger4).enabled = true;
+		QuestTrigger4.enabled = true;
 		// The allies are held at 45 health until the player reaches the escape area and then set
 		// to 50, so they are never left at zero during the chase. The mission ends at
 		// QuestTrigger4, even though EscapeTrigger is the one checked first.
@@ -222,8 +222,8 @@ public class Quest9Replay : MonoBehaviour
 		StartCoroutine_Auto(Ramirez.Goto1());
 		StartCoroutine_Auto(Vayne.Goto1());
 		yield return new WaitForSeconds(4);
-		Cam.target = (Transform)((GameObject)GameObject.FindWithTag("Player")).GetComponent(typeof(Transform));
-		((Behaviour)Joystick).enabled = true;
+		Cam.target = (Transform)GameObject.FindWithTag("Player").GetComponent(typeof(Transform));
+		Joystick.enabled = true;
 		yield return new WaitForSeconds(1);
 		Ramirez.Destroy();
 		Vayne.Destroy();
@@ -256,7 +256,7 @@ public class Quest9Replay : MonoBehaviour
 		PlayerPrefs.Save();
 		// The script removes itself after saving, so the sinking check in Update cannot fire once
 		// the mission is over.
-		Destroy(((Component)this).gameObject);
+		Destroy(gameObject);
 	}
 
 	public virtual void Update()
@@ -266,7 +266,7 @@ public class Quest9Replay : MonoBehaviour
 		if (PlayerStats.Health < 1)
 		{
 			Map.ChallengeActive = false;
-			Destroy(((Component)this).gameObject);
+			Destroy(gameObject);
 		}
 	}
 
