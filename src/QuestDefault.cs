@@ -26,11 +26,11 @@ public class QuestDefault : MonoBehaviour
 
     public virtual System.Collections.IEnumerator Start()
     {
-        Joystick = (FloatingJoystick)((GameObject)GameObject.Find("Joystick")).GetComponent(typeof(FloatingJoystick));
-        Cam = (ShipCamera)((GameObject)GameObject.Find("CameraPivot")).GetComponent(typeof(ShipCamera));
-        Map = (MiniMap)((GameObject)GameObject.Find("Map")).GetComponent(typeof(MiniMap));
-        QuestGate = (Gate)((GameObject)GameObject.Find("Gate")).GetComponent(typeof(Gate));
-        Music = (MusicMan)((GameObject)GameObject.Find("Music")).GetComponent(typeof(MusicMan));
+        Joystick = (FloatingJoystick)GameObject.Find("Joystick").GetComponent(typeof(FloatingJoystick));
+        Cam = (ShipCamera)GameObject.Find("CameraPivot").GetComponent(typeof(ShipCamera));
+        Map = (MiniMap)GameObject.Find("Map").GetComponent(typeof(MiniMap));
+        QuestGate = (Gate)GameObject.Find("Gate").GetComponent(typeof(Gate));
+        Music = (MusicMan)GameObject.Find("Music").GetComponent(typeof(MusicMan));
 
         // Polled every frame; if "CurrentQuest" never becomes "Quest4" this quest never starts and
         // its triggers stay as they are.
@@ -60,7 +60,7 @@ public class QuestDefault : MonoBehaviour
 
         // Hands the camera back to the player after the message is dismissed; this needs an object
         // tagged "Player" to exist at that moment.
-        Cam.target = (Transform)((GameObject)GameObject.FindWithTag("Player")).GetComponent(typeof(Transform));
+        Cam.target = (Transform)GameObject.FindWithTag("Player").GetComponent(typeof(Transform));
 
         Joystick.enabled = true;
 

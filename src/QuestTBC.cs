@@ -19,10 +19,10 @@ public class QuestTBC : MonoBehaviour
 
     public virtual System.Collections.IEnumerator Start()
     {
-        Joystick = (FloatingJoystick)((GameObject)GameObject.Find("Joystick")).GetComponent(typeof(FloatingJoystick));
-        Map = (MiniMap)((GameObject)GameObject.Find("Map")).GetComponent(typeof(MiniMap));
-        Music = (MusicMan)((GameObject)GameObject.Find("Music")).GetComponent(typeof(MusicMan));
-        QuestMarker = (MeshRenderer)((GameObject)GameObject.Find("ObjectiveMarker")).GetComponent(typeof(MeshRenderer));
+        Joystick = (FloatingJoystick)GameObject.Find("Joystick").GetComponent(typeof(FloatingJoystick));
+        Map = (MiniMap)GameObject.Find("Map").GetComponent(typeof(MiniMap));
+        Music = (MusicMan)GameObject.Find("Music").GetComponent(typeof(MusicMan));
+        QuestMarker = (MeshRenderer)GameObject.Find("ObjectiveMarker").GetComponent(typeof(MeshRenderer));
 
         QuestTrigger.enabled = true;
         // Height is fixed at 11, the same height used for every objective in QuestDefault; only x
