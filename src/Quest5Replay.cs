@@ -32,7 +32,7 @@ public class Quest5Replay : UnityEngine.MonoBehaviour
         Player = (UnityEngine.GameObject.FindWithTag("Player").GetComponent(typeof(UnityEngine.Transform)) as UnityEngine.Transform);
         PlayerStats = (UnityEngine.GameObject.FindWithTag("Player").GetComponent(typeof(ShipControl)) as ShipControl);
         Player.position = new UnityEngine.Vector3(530f, 2.1f, -300f);
-        ((UnityEngine.Behaviour)this.QuestTrigger).enabled = true;
+        this.QuestTrigger.enabled = true;
         Map.ChallengeActive = true;
         Map.Challenge = new UnityEngine.Vector3(547f, 11f, -144f);
         while (!this.QuestTrigger.enter)
@@ -51,10 +51,10 @@ public class Quest5Replay : UnityEngine.MonoBehaviour
         // The camera stays on FinPos for two seconds, then the finish trigger is enabled, and
         // after one more second control of the view returns to the player.
         yield return new UnityEngine.WaitForSeconds(2.0F);
-        ((UnityEngine.Behaviour)QuestCompTrigger).enabled = true;
+        QuestCompTrigger.enabled = true;
         yield return new UnityEngine.WaitForSeconds(1.0F);
         // The player transform is looked up again by tag rather than reusing Player.
-        Cam.target = ((UnityEngine.GameObject.FindWithTag("Player").GetComponent(typeof(UnityEngine.Transform)) as UnityEngine.Transform) as UnityEngine.Transform);
+        Cam.target = (UnityEngine.GameObject.FindWithTag("Player").GetComponent(typeof(UnityEngine.Transform)) as UnityEngine.Transform);
         while (!QuestCompTrigger.enter)
         {
             yield return null;
@@ -69,7 +69,7 @@ public class Quest5Replay : UnityEngine.MonoBehaviour
             yield return null;
         }
         Store.Coins = Store.Coins + 500;
-        ((UnityEngine.Behaviour)this.Joystick).enabled = true;
+        this.Joystick.enabled = true;
         Map.ChallengeActive = false;
         // Medal tier only rises from Comp1 to Comp2 to Comp3; at Comp3 or any other value the
         // coins are still paid but the stored tier and icon stay unchanged.
@@ -88,20 +88,20 @@ public class Quest5Replay : UnityEngine.MonoBehaviour
         }
         // Coins are written to PlayerPrefs here and flushed by Save, so the reward survives a
         // restart along with the new tier.
-        UnityEngine.PlayerPrefs.SetInt("Coins", ((System.Int32)Store.Coins));
+        UnityEngine.PlayerPrefs.SetInt("Coins", Store.Coins);
         UnityEngine.PlayerPrefs.Save();
         // Removing this object ends the replay, so the coroutine and the death check in Update
         // never run again.
-        UnityEngine.Object.Destroy(((UnityEngine.Object)this.gameObject));
+        UnityEngine.Object.Destroy(this.gameObject);
     }
     public virtual void Update()
     {
         // Health below 1 counts as death: the minimap marker is cleared and the replay is
         // destroyed, so no reward is paid.
-        if ((PlayerStats.Health < ((System.Int32)1)))
+        if ((PlayerStats.Health < 1))
         {
             Map.ChallengeActive = false;
-            UnityEngine.Object.Destroy(((UnityEngine.Object)this.gameObject));
+            UnityEngine.Object.Destroy(this.gameObject);
         }
     }
     public virtual void Main()
