@@ -152,8 +152,7 @@ public class Quest10 : MonoBehaviour
 			var c = Fade.color;
 			// At 0.02 per fixed step the fade takes 50 steps; alpha may end slightly above 1 or
 			// below 0, which the loop conditions accept.
-			var a = Fade.color.a + 0.02f;
-			c.a = a;
+			c.a = Fade.color.a + 0.02f;
 			Fade.color = c;
 			
 			yield return new WaitForFixedUpdate();
@@ -177,8 +176,7 @@ public class Quest10 : MonoBehaviour
 		while(Fade.color.a > 0)
 		{
 			var c = Fade.color;
-			var a = Fade.color.a - 0.02f;
-			c.a = a;
+			c.a = Fade.color.a - 0.02f;
 			Fade.color = c;
 			
 			yield return new WaitForFixedUpdate();
@@ -239,10 +237,10 @@ public class Quest10 : MonoBehaviour
 			Ramirez.transform.position = Vector3.Lerp(Ramirez.transform.position, RamirezAnim.position, 0.03f);
 			// Only yaw is lerped, keeping the ship's pitch and roll; LerpAngle turns the short way
 			// across 0/360.
-			var whoa = Mathf.LerpAngle(Ramirez.transform.eulerAngles.y, RamirezAnim.eulerAngles.y, 0.03f);
+			var yaw = Mathf.LerpAngle(Ramirez.transform.eulerAngles.y, RamirezAnim.eulerAngles.y, 0.03f);
 			
 			var angles = Ramirez.transform.eulerAngles;
-			angles.y = whoa;
+			angles.y = yaw;
 			Ramirez.transform.eulerAngles = angles;
 			t3 ++;
 			yield return new WaitForFixedUpdate();
