@@ -41,12 +41,10 @@ public class EndSequence : MonoBehaviour {
     Lighthouse1ring.GetComponent<Renderer>().enabled = false;
     Lighthouse2ring.GetComponent<Renderer>().enabled = false;
     
-    GameObject[] CastleParts = null;
-    
-    CastleParts = GameObject.FindGameObjectsWithTag("CastlePart");
+    GameObject[] CastleParts = GameObject.FindGameObjectsWithTag("CastlePart");
     
     // Every object tagged CastlePart needs a Renderer component.
-    foreach (GameObject P in CastleParts) P.GetComponent<Renderer>().enabled = false;
+    foreach (GameObject part in CastleParts) part.GetComponent<Renderer>().enabled = false;
     
     StartCoroutine(Music.Silence());
     Hud.FadeOut();
@@ -55,9 +53,8 @@ public class EndSequence : MonoBehaviour {
     
     // Alpha rises 0.02 per frame until it reaches half, so from 0 this takes 25 frames.
     while (Fader.color.a < 0.5f) {
-      var A = Fader.color.a + 0.02f;
       var C = Fader.color;
-      C.a = A;
+      C.a = Fader.color.a + 0.02f;
       Fader.color = C;
       yield return null;
     }

@@ -44,13 +44,11 @@ public class EndSequenceReplay : MonoBehaviour
         Lighthouse1ring.renderer.enabled = false;
         Lighthouse2ring.renderer.enabled = false;
         // Every object tagged CastlePart is hidden; with none tagged the loop simply does nothing.
-        GameObject[] CastleParts = null;
-        CastleParts = GameObject.FindGameObjectsWithTag("CastlePart");
+        GameObject[] CastleParts = GameObject.FindGameObjectsWithTag("CastlePart");
         int i = 0;
-        var parts = CastleParts;
-        for (int count = parts.Length; i < count; i++)
+        for (int count = CastleParts.Length; i < count; i++)
         {
-            parts[i].renderer.enabled = false;
+            CastleParts[i].renderer.enabled = false;
         }
 
         StartCoroutine(Music.Silence());
@@ -59,9 +57,8 @@ public class EndSequenceReplay : MonoBehaviour
         // Adds 0.02 alpha per frame, so from fully clear it takes 25 frames to reach 0.5.
         while (Fader.color.a < 0.5f)
         {
-            float newAlpha;
             var c = Fader.color;
-            c.a = newAlpha = Fader.color.a + 0.02f;
+            c.a = Fader.color.a + 0.02f;
             Fader.color = c;
             yield return null;
         }
