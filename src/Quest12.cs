@@ -29,9 +29,8 @@ public class Quest12 : MonoBehaviour
         }
 
         yield return new WaitForSeconds(1f);
-        int Open = Animator.StringToHash("Open");
         {
-            Waterfall.SetTrigger(Open);
+            Waterfall.SetTrigger(Animator.StringToHash("Open"));
         }
 
         {

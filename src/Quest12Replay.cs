@@ -88,8 +88,7 @@ public class Quest12Replay : MonoBehaviour
 
 		//Open Waterfall
 
-		int Open = Animator.StringToHash("Open");
-		Waterfall.SetTrigger(Open);
+		Waterfall.SetTrigger(Animator.StringToHash("Open"));
 
 		StartCoroutine(Music.PlayEncounter());
 
