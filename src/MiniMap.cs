@@ -38,10 +38,8 @@ public class MiniMap : MonoBehaviour
 		// The map camera stays at height 100 and only follows the pivot's yaw, so north on the map
 		// turns with the player.
 		MapCam.position = new Vector3(CamPivot.position.x, 100f, CamPivot.position.z);
-		float y = CamPivot.localEulerAngles.y;
 		Vector3 localEulerAngles = MapCam.localEulerAngles;
-		float y2;
-		localEulerAngles.y = y2 = y;
+		localEulerAngles.y = CamPivot.localEulerAngles.y;
 		MapCam.localEulerAngles = localEulerAngles;
 		// Distance is measured at marker height 11, so height differences of the goal do not
 		// count.
@@ -59,10 +57,8 @@ public class MiniMap : MonoBehaviour
 		{
 			Marker.transform.position = Objective;
 			// In range the icon copies the camera yaw so it stays upright on the rotating map.
-			float y3 = MapCam.localEulerAngles.y;
 			Vector3 localEulerAngles2 = Marker.transform.localEulerAngles;
-			float y4;
-			localEulerAngles2.y = y4 = y3;
+			localEulerAngles2.y = MapCam.localEulerAngles.y;
 			Marker.transform.localEulerAngles = localEulerAngles2;
 			Marker.renderer.sharedMaterial.mainTexture = MarkerTex;
 		}
@@ -76,10 +72,8 @@ public class MiniMap : MonoBehaviour
 		else
 		{
 			ChallengeMarker.transform.position = Challenge;
-			float y5 = MapCam.localEulerAngles.y;
 			Vector3 localEulerAngles3 = ChallengeMarker.transform.localEulerAngles;
-			float y6;
-			localEulerAngles3.y = y6 = y5;
+			localEulerAngles3.y = MapCam.localEulerAngles.y;
 			ChallengeMarker.transform.localEulerAngles = localEulerAngles3;
 			ChallengeMarker.renderer.sharedMaterial.mainTexture = MarkerTex;
 		}

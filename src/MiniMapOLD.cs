@@ -50,17 +50,13 @@ public class MiniMapOLD : MonoBehaviour
 		MapCam.position = new Vector3(CamPivot.position.x, 100f, CamPivot.position.z);
 		// The map camera keeps height 100 and takes only the pivot's yaw, so the map turns with
 		// the player.
-		float y = CamPivot.localEulerAngles.y;
 		Vector3 localEulerAngles = MapCam.localEulerAngles;
-		float y2;
-		localEulerAngles.y = y2 = y;
+		localEulerAngles.y = CamPivot.localEulerAngles.y;
 		MapCam.localEulerAngles = localEulerAngles;
 		// Mat.color is rewritten every frame so inspector changes to transparency show at once,
 		// also in edit mode.
-		float transparency = this.transparency;
 		Color color = Mat.color;
-		float a;
-		color.a = a = transparency;
+		color.a = transparency;
 		Mat.color = color;
 		// Distance is taken at height 11; beyond MapRadius the marker becomes an arrow pushed
 		// MapRadius from the centre toward the goal.
@@ -74,10 +70,8 @@ public class MiniMapOLD : MonoBehaviour
 		else
 		{
 			Marker.transform.position = Objective;
-			float y3 = MapCam.localEulerAngles.y;
 			Vector3 localEulerAngles2 = Marker.transform.localEulerAngles;
-			float y4;
-			localEulerAngles2.y = y4 = y3;
+			localEulerAngles2.y = MapCam.localEulerAngles.y;
 			Marker.transform.localEulerAngles = localEulerAngles2;
 			Marker.renderer.sharedMaterial.mainTexture = MarkerTex;
 		}
@@ -92,10 +86,8 @@ public class MiniMapOLD : MonoBehaviour
 		{
 			ChallengeMarker.transform.position = Challenge;
 			// The in-range icon copies the camera yaw so it stays upright on the rotated map.
-			float y5 = MapCam.localEulerAngles.y;
 			Vector3 localEulerAngles3 = ChallengeMarker.transform.localEulerAngles;
-			float y6;
-			localEulerAngles3.y = y6 = y5;
+			localEulerAngles3.y = MapCam.localEulerAngles.y;
 			ChallengeMarker.transform.localEulerAngles = localEulerAngles3;
 			ChallengeMarker.renderer.sharedMaterial.mainTexture = MarkerTex;
 		}
