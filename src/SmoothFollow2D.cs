@@ -25,18 +25,14 @@ public class SmoothFollow2D : MonoBehaviour
         // X and y are damped separately, each with its own velocity component that SmoothDamp
         // carries between frames. Z is never changed.
         var x = Mathf.SmoothDamp(thisTransform.position.x, target.position.x, ref velocity.x, smoothTime);
-        var v1 = thisTransform.position;
-        float by;
-        by = v1.x = x;
-        var v2 = v1;
-        thisTransform.position = v2;
+        var position = thisTransform.position;
+        position.x = x;
+        thisTransform.position = position;
         // This reads back the position just written, so the x step is kept.
         var y = Mathf.SmoothDamp(thisTransform.position.y, target.position.y, ref velocity.y, smoothTime);
-        var v3 = thisTransform.position;
-        float v4;
-        v4 = v3.y = y;
-        var v5 = v3;
-        thisTransform.position = v5;
+        position = thisTransform.position;
+        position.y = y;
+        thisTransform.position = position;
     }
 
     public virtual void Main()
