@@ -55,20 +55,19 @@ public class QuestIcon : MonoBehaviour
 
     public virtual void Update()
     {
-        bool mapMode = true;
-        if (Map.MapMode == mapMode)
+        if (Map.MapMode)
         {
             if (null != Target)
             {
                 // The icon is a GUITexture, so its position is in viewport units; dividing screen
                 // pixels by the screen size gives 0..1, for example x 480 on a 960-wide screen
                 // becomes 0.5.
-                var vector = Camera.main.WorldToScreenPoint(Target.position);
+                var screenPos = Camera.main.WorldToScreenPoint(Target.position);
                 Vector3 position = transform.position;
-                position.x = vector.x / (float)Screen.width;
+                position.x = screenPos.x / Screen.width;
                 transform.position = position;
                 position = transform.position;
-                position.y = vector.y / (float)Screen.height;
+                position.y = screenPos.y / Screen.height;
                 transform.position = position;
             }
             // Only partly completed quests react to touch; Comp3 has no replay dialog here.
@@ -80,18 +79,18 @@ public class QuestIcon : MonoBehaviour
                     Touch[] touches = Input.touches;
                     for (int length = touches.Length; i < length; i++)
                     {
-                        var touchAcid = touches[i];
+                        var touch = touches[i];
                         // A tap counts only if it both began and ended on the icon; a touch
                         // beginning elsewhere clears the flag.
-                        if (TouchPhase.Began == touchAcid.phase && guiTexture.HitTest(touchAcid.position))
+                        if (TouchPhase.Began == touch.phase && guiTexture.HitTest(touch.position))
                         {
                             TouchBegan = true;
                         }
-                        if (TouchPhase.Began == touchAcid.phase && !guiTexture.HitTest(touchAcid.position))
+                        if (TouchPhase.Began == touch.phase && !guiTexture.HitTest(touch.position))
                         {
                             TouchBegan = false;
                         }
-                        if (TouchBegan && TouchPhase.Ended == touchAcid.phase && guiTexture.HitTest(touchAcid.position))
+                        if (TouchBegan && TouchPhase.Ended == touch.phase && guiTexture.HitTest(touch.position))
                         {
                             Dialog.Play("DialogOpen");
                             DialogOpen = true;
@@ -99,12 +98,12 @@ public class QuestIcon : MonoBehaviour
                         }
                         // While the dialog is open, lifting a finger anywhere off the icon closes
                         // it.
-                        if (DialogOpen && TouchPhase.Ended == touchAcid.phase && !guiTexture.HitTest(touchAcid.position))
+                        if (DialogOpen && TouchPhase.Ended == touch.phase && !guiTexture.HitTest(touch.position))
                         {
                             Dialog.Play("DialogClose");
                             DialogOpen = false;
                         }
-                        if (DialogOpen && TouchPhase.Began == touchAcid.phase && Okay.HitTest(touchAcid.position))
+                        if (DialogOpen && TouchPhase.Began == touch.phase && Okay.HitTest(touch.position))
                         {
                             if (PlayerPrefs.GetString(Quest) == "Comp1")
                             {
@@ -122,7 +121,7 @@ public class QuestIcon : MonoBehaviour
                             // DialogOpen is left true here and after Cancel.
                             StartCoroutine(Map.ToWorld());
                         }
-                        if (TouchPhase.Began == touchAcid.phase && Cancel.HitTest(touchAcid.position))
+                        if (TouchPhase.Began == touch.phase && Cancel.HitTest(touch.position))
                         {
                             Dialog.Play("DialogClose");
                         }
