@@ -14,7 +14,7 @@ public class Button : MonoBehaviour
 		{
 			var touches = Input.touches;
 			var index = 0;
-			var count = ((Array)touches).Length;
+			var count = touches.Length;
 			this.Hit = false;
 			while(index < count)
 			{

@@ -10,7 +10,7 @@ public class DeleteSave : MonoBehaviour
 		{
 			var touches = Input.touches;
 			var index = 0;
-			var count = ((Array)touches).Length;
+			var count = touches.Length;
 			while(index < count)
 			{
 				var touch = touches[index];

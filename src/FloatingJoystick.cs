@@ -16,7 +16,7 @@ public class FloatingJoystick : MonoBehaviour
 		{
 			var touches = Input.touches;
 			var index = 0;
-			var count = ((Array)touches).Length;
+			var count = touches.Length;
 			while(index < count)
 			{
 				var touch = touches[index];

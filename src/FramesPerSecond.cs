@@ -23,7 +23,7 @@ public class FramesPerSecond : MonoBehaviour
 
 	public virtual void Start()
 	{
-		if (!(bool)(UnityEngine.Object)base.guiText)
+		if (!base.guiText)
 		{
 			print("FramesPerSecond needs a GUIText component!");
 			base.enabled = false;
@@ -44,7 +44,7 @@ public class FramesPerSecond : MonoBehaviour
 		// Checks !(timeleft > 0) so a timer that lands exactly on 0 also refreshes the display.
 		if (!(timeleft > 0f))
 		{
-			base.guiText.text = RuntimeServices.op_Addition(string.Empty, (accum / (float)frames).ToString("f2"));
+			base.guiText.text = RuntimeServices.op_Addition(string.Empty, (accum / frames).ToString("f2"));
 			timeleft = updateInterval;
 			accum = 0f;
 			frames = 0;

@@ -9,7 +9,7 @@ public class resetbutton : MonoBehaviour
 		// Only the first touch is checked, and only on the frame it begins.
 		if (Input.touchCount > 0) {
 			Touch touch = Input.touches [0];
-			if (touch.phase == TouchPhase.Began && guiTexture.HitTest ((Vector3)touch.position))
+			if (touch.phase == TouchPhase.Began && guiTexture.HitTest (touch.position))
 				Reset ();
 		}
 	}
