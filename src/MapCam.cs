@@ -15,13 +15,11 @@ public class MapCam : MonoBehaviour {
 				foreach (Touch touch in Input.touches) {
 					// Dragging is inverted and scaled by 4, with x clamped to -400..400 and z to
 					// -500..300.
-					float tempX = Mathf.Clamp(transform.position.x + touch.deltaPosition.x * -4 , -400,400);
 					Vector3 posX = transform.position;
-					posX.x = tempX;
+					posX.x = Mathf.Clamp(transform.position.x + touch.deltaPosition.x * -4 , -400,400);
 					transform.position = posX;
-					float tempY = Mathf.Clamp(transform.position.z + touch.deltaPosition.y * -4 , -500,300);
 					Vector3 posZ = transform.position;
-					posZ.z = tempY;
+					posZ.z = Mathf.Clamp(transform.position.z + touch.deltaPosition.y * -4 , -500,300);
 					transform.position = posZ;
 				}
 			}

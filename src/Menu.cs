@@ -126,13 +126,11 @@ public class Menu : MonoBehaviour {
 		if (MenuMode == "Options") {
 			MusicVolume = Mathf.Clamp (MusicVolume, 0,1);
 			SFXVolume = Mathf.Clamp (SFXVolume,0,1);
-			float x1 = MusicVolume;
 			Vector3 musicPos = MusicSlider.localPosition;
-			musicPos.x = x1;
+			musicPos.x = MusicVolume;
 			MusicSlider.localPosition = musicPos;
-			float x2 = SFXVolume;
 			Vector3 sfxPos = SFXSlider.localPosition;
-			sfxPos.x = x2;
+			sfxPos.x = SFXVolume;
 			SFXSlider.localPosition = sfxPos;
 			// SFX volume drives the global AudioListener, so it also scales music output.
 			Music.Volume = MusicVolume;
