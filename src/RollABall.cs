@@ -29,11 +29,11 @@ public class RollABall : MonoBehaviour
 
     public virtual void LateUpdate()
     {
-        var vector = transform.position - previousPosition;
+        var travel = transform.position - previousPosition;
         // The rolling axis is horizontal and perpendicular to the travel. Travelling one full
         // circumference turns the ball 360 degrees.
-        vector = new Vector3(vector.z, 0, -vector.x);
-        transform.Rotate((((vector / circ) * 360)), Space.World);
+        travel = new Vector3(travel.z, 0, -travel.x);
+        transform.Rotate((((travel / circ) * 360)), Space.World);
         previousPosition = transform.position;
     }
 
