@@ -54,75 +54,73 @@ public class SaveLoad : MonoBehaviour
     {
         // Each checkpoint whose hit flag is true rewrites Location and saves again every frame it
         // stays true; if several are true in one frame, the highest-numbered one wins.
-        bool x = true;
-
-        if (Savepoint1.hit == x)
+        if (Savepoint1.hit)
         {
             PlayerPrefs.SetInt("Location", 1);
             Saveinfo();
         }
 
-        if (Savepoint2.hit == x)
+        if (Savepoint2.hit)
         {
             PlayerPrefs.SetInt("Location", 2);
             Saveinfo();
         }
 
-        if (Savepoint3.hit == x)
+        if (Savepoint3.hit)
         {
             PlayerPrefs.SetInt("Location", 3);
             Saveinfo();
         }
 
-        if (Savepoint4.hit == x)
+        if (Savepoint4.hit)
         {
             PlayerPrefs.SetInt("Location", 4);
             Saveinfo();
         }
 
-        if (Savepoint5.hit == x)
+        if (Savepoint5.hit)
         {
             PlayerPrefs.SetInt("Location", 5);
             Saveinfo();
         }
 
-        if (Savepoint6.hit == x)
+        if (Savepoint6.hit)
         {
             PlayerPrefs.SetInt("Location", 6);
             Saveinfo();
         }
 
-        if (Savepoint7.hit == x)
+        if (Savepoint7.hit)
         {
             PlayerPrefs.SetInt("Location", 7);
             Saveinfo();
         }
 
-        if (Savepoint8.hit == x)
+        if (Savepoint8.hit)
         {
             PlayerPrefs.SetInt("Location", 8);
             Saveinfo();
         }
 
-        if (Savepoint9.hit == x)
+        if (Savepoint9.hit)
         {
             PlayerPrefs.SetInt("Location", 9);
             Saveinfo();
         }
 
-        if (Savepoint10.hit == x)
+        if (Savepoint10.hit)
         {
             PlayerPrefs.SetInt("Location", 10);
             Saveinfo();
         }
 
-        if (Savepoint11.hit == x)
+        if (Savepoint11.hit)
         {
             PlayerPrefs.SetInt("Location", 11);
             Saveinfo();
         }
 
-        if (Savepoint12.hit == x)
+        if (Savepoint12.hit)
         {
             PlayerPrefs.SetInt("Location", 12);
             Saveinfo();
