@@ -30,29 +30,29 @@ public class FloatingJoystick : MonoBehaviour
 						{
 							this.Wheel.enabled = true;
 							this.Joy.enabled = true;
-							var pixelInset = this.Wheel.pixelInset;
+							var wheelInset = this.Wheel.pixelInset;
 							// 111 is half the wheel's size, so the wheel centres on the touch.
-							pixelInset.x = touch.position.x - 111;
-							this.Wheel.pixelInset = pixelInset;
+							wheelInset.x = touch.position.x - 111;
+							this.Wheel.pixelInset = wheelInset;
 							
-							var pixelInset2 = this.Wheel.pixelInset;
-							pixelInset2.y = touch.position.y - 111;
-							this.Wheel.pixelInset = pixelInset2;
+							wheelInset = this.Wheel.pixelInset;
+							wheelInset.y = touch.position.y - 111;
+							this.Wheel.pixelInset = wheelInset;
 						}
 					}
 				}
 				// Any left-half touch drags the knob, not only the one that spawned the wheel.
 				if(touch.position.x / Screen.width < 0.5f)
 				{
-					var pixelInset3 = this.Joy.pixelInset;
+					var knobInset = this.Joy.pixelInset;
 					// The knob centre is clamped to 80 px from the wheel centre: 31 to 191 around
 					// an inset 111 from centre, then minus 32 for the knob's half-size.
-					pixelInset3.x = Mathf.Clamp(touch.position.x, this.Wheel.pixelInset.x + 31, this.Wheel.pixelInset.x + 191) - 32;
-					this.Joy.pixelInset = pixelInset3;
+					knobInset.x = Mathf.Clamp(touch.position.x, this.Wheel.pixelInset.x + 31, this.Wheel.pixelInset.x + 191) - 32;
+					this.Joy.pixelInset = knobInset;
 					
-					var pixelInset4 = this.Joy.pixelInset;
-					pixelInset4.y = Mathf.Clamp(touch.position.y, this.Wheel.pixelInset.y + 31, this.Wheel.pixelInset.y + 191) - 32;
-					this.Joy.pixelInset = pixelInset4;
+					knobInset = this.Joy.pixelInset;
+					knobInset.y = Mathf.Clamp(touch.position.y, this.Wheel.pixelInset.y + 31, this.Wheel.pixelInset.y + 191) - 32;
+					this.Joy.pixelInset = knobInset;
 					// Normalised to -1 to 1 per axis by dividing by the 80 px radius.
 					this.position = (new Vector2(this.Joy.pixelInset.x + 32, this.Joy.pixelInset.y + 32) - new Vector2(this.Wheel.pixelInset.x + 111, this.Wheel.pixelInset.y + 111)) / 80;
 					this.rotation = Quaternion.LookRotation(new Vector3(this.Wheel.pixelInset.x + 111, 0, this.Wheel.pixelInset.y + 111) - new Vector3(touch.position.x, 0, touch.position.y));
