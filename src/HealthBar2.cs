@@ -105,28 +105,24 @@ public class HealthBar2 : MonoBehaviour {
 		// When healing, Bar2 in green shows the target width and Bar1 trails it at the smoothed
 		// value.
 		if (Player.Health > SmoothHealth) {
-			var width2 = Player.Health * MaxLength * Screen.width;
 			Rect inset2 = Bar2.pixelInset;
-			inset2.width = width2;
+			inset2.width = Player.Health * MaxLength * Screen.width;
 			Bar2.pixelInset = inset2;
 			Bar2.color = Color.green;
-			var width	= SmoothHealth * MaxLength * Screen.width;
 			Rect inset1 = Bar1.pixelInset;
-			inset1.width = width;
+			inset1.width = SmoothHealth * MaxLength * Screen.width;
 			Bar1.pixelInset = inset1;
 		}
 		
 		// When damaged, Bar1 drops at once to the real health and red Bar2 shows the part still
 		// draining; once they are equal both bars take the real health's width.
 		if (Player.Health <= SmoothHealth) {
-			var width3 = Player.Health * MaxLength * Screen.width;
 			Rect inset3 = Bar1.pixelInset;
-			inset3.width = width3;
+			inset3.width = Player.Health * MaxLength * Screen.width;
 			Bar1.pixelInset = inset3;
 			Bar2.color = Color.red;
-			var width4	= SmoothHealth * MaxLength * Screen.width;
 			Rect inset4 = Bar2.pixelInset;
-			inset4.width = width4;
+			inset4.width = SmoothHealth * MaxLength * Screen.width;
 			Bar2.pixelInset = inset4;		
 		}
 				
