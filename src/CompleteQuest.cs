@@ -36,7 +36,7 @@ public class CompleteQuest : MonoBehaviour {
     // Alpha drops 0.02 per frame, so a full fade from 1 takes 50 frames.
     while (Fader.color.a > 0) {
       var C = Fader.color;
-      C.a = Fader.color.a - 0.02f;
+      C.a -= 0.02f;
       Fader.color = C;
       yield return null;
     }

@@ -54,7 +54,7 @@ public class EndSequence : MonoBehaviour {
     // Alpha rises 0.02 per frame until it reaches half, so from 0 this takes 25 frames.
     while (Fader.color.a < 0.5f) {
       var C = Fader.color;
-      C.a = Fader.color.a + 0.02f;
+      C.a += 0.02f;
       Fader.color = C;
       yield return null;
     }

@@ -58,7 +58,7 @@ public class EndSequenceReplay : MonoBehaviour
         while (Fader.color.a < 0.5f)
         {
             var c = Fader.color;
-            c.a = Fader.color.a + 0.02f;
+            c.a += 0.02f;
             Fader.color = c;
             yield return null;
         }

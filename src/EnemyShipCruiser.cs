@@ -90,13 +90,13 @@ public class EnemyShipCruiser : MonoBehaviour
 		while (Sink < 60f)
 		{
 			Vector3 position = Ship.transform.position;
-			position.y = Ship.transform.position.y - 0.04f;
+			position.y -= 0.04f;
 			Ship.transform.position = position;
 			Quaternion rotation = Ship.transform.rotation;
-			rotation.x = Ship.transform.rotation.x + 0.004f;
+			rotation.x += 0.004f;
 			Ship.transform.rotation = rotation;
 			rotation = Ship.transform.rotation;
-			rotation.y = Ship.transform.rotation.y + 0.004f;
+			rotation.y += 0.004f;
 			Ship.transform.rotation = rotation;
 			Sink += 1f;
 			yield return new WaitForFixedUpdate();
@@ -106,13 +106,13 @@ public class EnemyShipCruiser : MonoBehaviour
 		while (Sink < 110f)
 		{
 			Vector3 position = Ship.transform.position;
-			position.y = Ship.transform.position.y - 0.04f;
+			position.y -= 0.04f;
 			Ship.transform.position = position;
 			Quaternion rotation = Ship.transform.rotation;
-			rotation.x = Ship.transform.rotation.x + 0.004f;
+			rotation.x += 0.004f;
 			Ship.transform.rotation = rotation;
 			rotation = Ship.transform.rotation;
-			rotation.y = Ship.transform.rotation.y + 0.004f;
+			rotation.y += 0.004f;
 			Ship.transform.rotation = rotation;
 			Sink += 1f;
 			yield return new WaitForFixedUpdate();

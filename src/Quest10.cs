@@ -152,7 +152,7 @@ public class Quest10 : MonoBehaviour
 			var c = Fade.color;
 			// At 0.02 per fixed step the fade takes 50 steps; alpha may end slightly above 1 or
 			// below 0, which the loop conditions accept.
-			c.a = Fade.color.a + 0.02f;
+			c.a += 0.02f;
 			Fade.color = c;
 			
 			yield return new WaitForFixedUpdate();
@@ -176,7 +176,7 @@ public class Quest10 : MonoBehaviour
 		while(Fade.color.a > 0)
 		{
 			var c = Fade.color;
-			c.a = Fade.color.a - 0.02f;
+			c.a -= 0.02f;
 			Fade.color = c;
 			
 			yield return new WaitForFixedUpdate();

@@ -24,17 +24,17 @@ public class Sinking : MonoBehaviour
     {
 
         Vector3 position = Ship.transform.position;
-        position.y = Ship.transform.position.y - 0.02f;
+        position.y -= 0.02f;
         Ship.transform.position = position;
 
         // Edits raw quaternion components, so the tilt is approximate and the rotation is not
         // normalised.
         Quaternion xTilted = Ship.transform.rotation;
-        xTilted.x = Ship.transform.rotation.x + 0.001f;
+        xTilted.x += 0.001f;
         Ship.transform.rotation = xTilted;
 
         Quaternion yTilted = Ship.transform.rotation;
-        yTilted.y = Ship.transform.rotation.y + 0.001f;
+        yTilted.y += 0.001f;
         Ship.transform.rotation = yTilted;
 
         yield return new WaitForSeconds(2);
